@@ -1,0 +1,17 @@
+using Microsoft.Xna.Framework.Input;
+using Legends.Menus;
+using Legends.Controls;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Game = Legends.States.Game;
+
+namespace Legends.Screens
+{
+	/// <summary>
+	/// Only one page exists; Controls1 is zero, so it is also the default value.
+	/// </summary>
+	public enum ControlsScreenPages
+	{
+		Controls1 = 0
+	}
+}
