@@ -1,0 +1,13 @@
+// Stand-in for XNA Game Studio 3.1: Vector4. Written from the game's calls.
+namespace Microsoft.Xna.Framework
+{
+    public struct Vector4
+    {
+        public float X;
+        public float Y;
+        public float Z;
+        public float W;
+
+        public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
+    }
+}
