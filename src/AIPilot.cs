@@ -234,9 +234,7 @@ namespace Legends
                             // maneuver branch.
                             bool currentlyFeelingBrave = (enemyAircraft != null && enemyAircraft.Team != aircraft.Team);
 
-                            // While the game is in DevTimeFreeze, even brave pilots take the flee
-                            // branch.
-                            if (aircraft.World.GameSpeed == GameSpeeds.DevTimeFreeze || currentlyFeelingBrave == false)
+                            if (currentlyFeelingBrave == false)
                             {
                                 // Turn directly away from the threat (180 degrees differential).
 

@@ -6,14 +6,9 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Legends.Physics;
 using Legends.Shapes;
 
-#if TRIALSTYLE8
 using Color = Microsoft.Xna.Framework.Graphics.Color;
-#else
-using Color = Microsoft.Xna.Framework.Color;
-#endif
 #endregion
 
 namespace Legends

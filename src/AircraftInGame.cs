@@ -910,10 +910,10 @@ namespace Legends {
             this.StopShootingSoundCue(AudioStopOptions.AsAuthored);
             // A collision adds a bang to the start of the burning loop.
             if (isCollision) {
-                _burningLoopCue = this.Sound.Play(SoundCues.FireStartBangAndBurn);
+                _burningLoopCue = Sound.Play(SoundCues.FireStartBangAndBurn);
             }
             else {
-                _burningLoopCue = this.Sound.Play(SoundCues.FireStartAndBurn);
+                _burningLoopCue = Sound.Play(SoundCues.FireStartAndBurn);
             }
         }
 

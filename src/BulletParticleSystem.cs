@@ -10,11 +10,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Legends.Effects;
-#if TRIALSTYLE8
 using Color = Microsoft.Xna.Framework.Graphics.Color;
-#else
-using Color = Microsoft.Xna.Framework.Color;
-#endif
 #endregion
 namespace Legends
 {

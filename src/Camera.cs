@@ -139,7 +139,7 @@ namespace Legends
                 {
                     case CameraManagerRenderMode.EntireViewport:
                         return _projection;
-                    case CameraManagerRenderMode.SplitScreenHorizontal:
+                    case CameraManagerRenderMode.TopViewport:
                     default:
                         return _projectionSplitScreen;
                 }

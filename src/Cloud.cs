@@ -2,8 +2,6 @@ using System;
 using System.Xml;
 
 using Legends.Shapes;
-using Legends.Lighting;
-using Legends.Cameras;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

@@ -121,7 +121,7 @@ namespace Legends
             // aircraft cannot fire or accelerate.
             if ((aircraft.AircraftState != AircraftState.Exploding) &&
                 (aircraft.AircraftState != AircraftState.Crashing) &&
-                (aircraft.AircraftState != AircraftState.Wrecked))
+                (aircraft.AircraftState != AircraftState.Dead))
             {
                 this._shoot = (this.Player.Controls.Shoot);
                 this._shootSecondary = (this.Player.Controls.ShootSecondary);

@@ -8,32 +8,6 @@ using Legends.Common;
 
 namespace Legends
 {
-    #region EventArgs 
-
-    public class RocketsFiredEventArgs : EventArgs
-    {
-        private SceneItem _sceneItem;
-        private IEntity _killer;
-
-        public RocketsFiredEventArgs(SceneItem sceneItem, IEntity killer)
-        {
-            _sceneItem = sceneItem;
-            _killer = killer;
-        }
-
-        public SceneItem SceneItem
-        {
-            get { return _sceneItem; }
-        }
-
-        public IEntity Killer
-        {
-            get { return _killer; }
-        }
-    }
-
-    #endregion
-        
     public class RocketParticleSystem : BaseParticleSystem, IShootSystem
     {
         float _rocketAgePerSecond = Base_RocketAgePerSecond;

@@ -3,7 +3,6 @@ namespace Legends
     using System;
     using System.Collections.Generic;
     using Microsoft.Xna.Framework;
-    using Legends.Collision;
 
     /// <summary>
     /// The World class defines the actual game world (scene).  It includes and manages the ground, 

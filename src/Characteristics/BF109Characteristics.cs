@@ -1,5 +1,4 @@
 using System;
-using Legends.Common.Organizer;
 using Legends.ControlModels;
 
 namespace Legends.Characteristics

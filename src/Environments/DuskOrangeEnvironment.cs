@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Legends.Common;
-using Legends.Common.GraphicEffects.Billboarding;
 
 namespace Legends.Environments
 {

@@ -3,15 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
-using Legends.Sounds;
-using Legends.Contexts;
-using Legends.Fonts;
 using Legends.Objectives;
-using Legends.Fonting;
-using Legends.Controls;
-using Legends.Pickups;
-using Legends.Players;
-using Legends.Controls.Messages;
 
 namespace Legends.Messages
 {

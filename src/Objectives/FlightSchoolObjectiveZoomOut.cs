@@ -76,7 +76,7 @@ namespace Legends.Objectives
                 new GenericTextMessage
                 (
                     messageSystem,
-                    MessageAnimationStyle.ObjectiveBody,
+                    MessageAnimationStyle.FlightSchoolBody,
                     9f,
                     "Release {0} and your view will return to normal.",
 					new string[]{ "&" }

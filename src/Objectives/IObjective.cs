@@ -1,12 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Legends.Players;
-using Legends.Levels;
-using Legends.Particles;
-using Legends.Settings;
-using Legends.Controls;
-using Legends.Aircraft;
-using Legends.Fonting;
 using Legends.Messages;
 
 namespace Legends.Objectives

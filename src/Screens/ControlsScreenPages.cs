@@ -1,9 +1,6 @@
 using Microsoft.Xna.Framework.Input;
-using Legends.Menus;
-using Legends.Controls;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Game = Legends.States.Game;
 
 namespace Legends.Screens
 {

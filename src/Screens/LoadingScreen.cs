@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using Legends.Common;
 using Legends.Environments;
 using Legends.Messages;
-using Legends.DisplayModes;
+using Color = Microsoft.Xna.Framework.Graphics.Color;
 namespace Legends.Screens
 {
     /// <summary>

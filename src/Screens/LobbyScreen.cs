@@ -1516,4 +1516,24 @@ namespace Legends.Screens
         }
 
     }
+
+    /// <summary>
+    /// Values are fixed from zero, so they can match the position of each lobby menu row.
+    /// </summary>
+    public enum LobbyMenuItems
+    {
+		ChooseScene = 0,
+		ChooseGameSpeed = 1,
+		ChooseGoal = 2
+    }
+
+	/// <summary>
+	/// Inactive comes first with value zero, so an unset player state reads as Inactive.
+	/// </summary>
+	public enum LobbyPlayerState
+	{
+		Inactive,
+		ChoosingAircraft,
+		Ready
+	}
 }

@@ -214,7 +214,7 @@ namespace Legends.Screens
 			{
 				_playerOneMessageSystem.EnqueueMessage(new GenericTextMessage(
 					_playerOneMessageSystem,
-					MessageAnimationStyle.FadeInOut,
+					MessageAnimationStyle.GlobalHint,
 					6f,
 					"Hold {0} to Skywrite",
 					"'"));
@@ -223,7 +223,7 @@ namespace Legends.Screens
 			{
 				_playerTwoMessageSystem.EnqueueMessage(new GenericTextMessage(
 					_playerTwoMessageSystem,
-					MessageAnimationStyle.FadeInOut,
+					MessageAnimationStyle.GlobalHint,
 					6f,
 					"Hold {0} to Skywrite",
 					"'"));

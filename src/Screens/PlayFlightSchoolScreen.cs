@@ -364,7 +364,7 @@ namespace Legends.Screens
                     float heading = RandomHelper.GetRandomFloat(0.0f, 360.0f);
 
                     // Resurrect!
-                    aircraft.Respawn(position, heading, true, true);
+                    aircraft.Respawn(position, heading, true, true, true);
                 }
                 else
                 {
@@ -1079,7 +1079,7 @@ namespace Legends.Screens
                     Vector3 position = GetRandomRespawnPosition();
 
                     // Resurrect!
-                    aircraft.Respawn(position, GetRandomRespawnHeading());
+                    aircraft.Respawn(position, GetRandomRespawnHeading(), true);
                     LegendsGame.PlayerManager[deadPilot.PlayerIndex].Camera.SetView(position);
                 }
             }

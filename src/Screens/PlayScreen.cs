@@ -87,7 +87,7 @@ namespace Legends.Screens
         #region Construction & Initialization
         /// <summary>
         /// Clears every limit field before the switch so that only the one limit chosen by
-        /// _endGameType is in force; any other value, such as Endless, leaves both limits off. This
+        /// _endGameType is in force; any other value, such as None, leaves both limits off. This
         /// runs again on Restart, so the clock starts fresh each time.
         /// </summary>
         private void InitEndGame()
@@ -622,7 +622,7 @@ namespace Legends.Screens
 
                 // The game never ends on a tied score, even when a limit is reached. A tie at
                 // time-up keeps play going until the scores differ.
-                if (_endGameType != EndGameTypes.Endless)
+                if (_endGameType != EndGameTypes.None)
                     if (_world.TeamsList[Teams.Allies].Stats.Score != _world.TeamsList[Teams.Axis].Stats.Score)
                         if ((_scoreLimit > 0 && (_world.TeamsList[Teams.Allies].Stats.Score >= _scoreLimit || _world.TeamsList[Teams.Axis].Stats.Score >= _scoreLimit)) ||
                             (_isTimeLimit && _timeRemaining <= 0))

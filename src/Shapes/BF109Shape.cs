@@ -9,14 +9,8 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Legends.Effects;
-using Legends.Physics;
-#if TRIALSTYLE8
 using Color = Microsoft.Xna.Framework.Graphics.Color;
-using Plane = Legends.Physics.Plane;
-#else
-using Color = Microsoft.Xna.Framework.Color;
 using Plane = Microsoft.Xna.Framework.Plane;
-#endif
 #endregion
 
 namespace Legends.Shapes

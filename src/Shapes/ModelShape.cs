@@ -1,5 +1,4 @@
 using System;
-using Legends.Primitives;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Legends.Effects;
