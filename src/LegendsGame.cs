@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -606,6 +607,20 @@ namespace Legends
             if (!_screenshotTaken)
             {
                 _screenshotTaken = true;
+
+                // Saves the back buffer as the first free ScreenshotN.bmp in the screenshot folder.
+                Directory.CreateDirectory(_screenshotPath);
+                int n = 1;
+                while (File.Exists(Path.Combine(_screenshotPath, "Screenshot" + n + ".bmp")))
+                    n++;
+
+                PresentationParameters pp = GraphicsDevice.PresentationParameters;
+                using (ResolveTexture2D screenshot = new ResolveTexture2D(GraphicsDevice,
+                    pp.BackBufferWidth, pp.BackBufferHeight, 1, SurfaceFormat.Color))
+                {
+                    GraphicsDevice.ResolveBackBuffer(screenshot);
+                    screenshot.Save(Path.Combine(_screenshotPath, "Screenshot" + n + ".bmp"), ImageFileFormat.Bmp);
+                }
             }
         }
 
