@@ -10,7 +10,7 @@ namespace Microsoft.Xna.Framework
         }
 
         public int DrawOrder { get; set; }
-        public bool Visible { get; set; } = true;
+        public bool Visible { get; } = true;
 
         public override void Initialize()
         {

@@ -47,7 +47,6 @@ namespace Microsoft.Xna.Framework
             }
             if (started)
             {
-                EndRun();
                 UnloadContent();
                 foreach (DrawableGameComponent component in Components.OfType<DrawableGameComponent>())
                     component.Unload();
@@ -107,8 +106,6 @@ namespace Microsoft.Xna.Framework
         protected virtual void UnloadContent() { }
 
         protected virtual void BeginRun() { }
-
-        protected virtual void EndRun() { }
 
         protected virtual void Update(GameTime gameTime)
         {

@@ -9,8 +9,8 @@ namespace Microsoft.Xna.Framework
         }
 
         public Game Game { get; }
-        public bool Enabled { get; set; } = true;
-        public int UpdateOrder { get; set; }
+        internal bool Enabled { get; set; } = true;
+        internal int UpdateOrder { get; set; }
 
         public virtual void Initialize() { }
 

@@ -5,5 +5,8 @@ namespace Microsoft.Xna.Framework
 {
     public sealed class GameComponentCollection : Collection<IGameComponent>
     {
+        internal GameComponentCollection()
+        {
+        }
     }
 }

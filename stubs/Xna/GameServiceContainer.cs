@@ -9,6 +9,10 @@ namespace Microsoft.Xna.Framework
     {
         private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
+        internal GameServiceContainer()
+        {
+        }
+
         internal void AddService(Type type, object provider)
         {
             services[type] = provider;

@@ -3,7 +3,7 @@ namespace Microsoft.Xna.Framework
 {
     public struct Plane
     {
-        public Vector3 Normal;
+        internal Vector3 Normal;
         public float D;
 
         internal Plane(float a, float b, float c, float d)

@@ -3,8 +3,8 @@ namespace Microsoft.Xna.Framework
 {
     public struct Point
     {
-        public int X;
-        public int Y;
+        internal int X;
+        internal int Y;
 
         public Point(int x, int y) { X = x; Y = y; }
 

@@ -29,7 +29,7 @@ namespace Microsoft.Xna.Framework
 
         public static Vector3 Normalize(Vector3 value) { return From(N.Vector3.Normalize(value.ToNumerics())); }
         public static float Dot(Vector3 value1, Vector3 value2) { return N.Vector3.Dot(value1.ToNumerics(), value2.ToNumerics()); }
-        public static float Distance(Vector3 value1, Vector3 value2) { return N.Vector3.Distance(value1.ToNumerics(), value2.ToNumerics()); }
+        internal static float Distance(Vector3 value1, Vector3 value2) { return N.Vector3.Distance(value1.ToNumerics(), value2.ToNumerics()); }
         public static float DistanceSquared(Vector3 value1, Vector3 value2) { return N.Vector3.DistanceSquared(value1.ToNumerics(), value2.ToNumerics()); }
         public static Vector3 Lerp(Vector3 value1, Vector3 value2, float amount) { return From(N.Vector3.Lerp(value1.ToNumerics(), value2.ToNumerics(), amount)); }
         public static Vector3 Multiply(Vector3 value1, float scaleFactor) { return value1 * scaleFactor; }

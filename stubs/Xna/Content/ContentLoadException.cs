@@ -3,7 +3,7 @@ using System;
 
 namespace Microsoft.Xna.Framework.Content
 {
-    public class ContentLoadException : Exception
+    internal class ContentLoadException : Exception
     {
         internal ContentLoadException(string message)
             : base(message)

@@ -11,7 +11,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public byte R { get { return (byte)_packed; } }
         public byte G { get { return (byte)(_packed >> 8); } }
         public byte B { get { return (byte)(_packed >> 16); } }
-        public byte A { get { return (byte)(_packed >> 24); } }
+        internal byte A { get { return (byte)(_packed >> 24); } }
 
         public Vector4 ToVector4() { return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f); }
 

@@ -8,7 +8,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum BlendFunction { Add }
 
     [Flags]
-    public enum BufferUsage { None = 0, WriteOnly = 1, Points = 2 }
+    public enum BufferUsage { WriteOnly = 1, Points = 2 }
 
     public enum ClearOptions { Target = 1 }
 

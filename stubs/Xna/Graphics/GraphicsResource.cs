@@ -5,6 +5,10 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public abstract class GraphicsResource : IDisposable
     {
+        internal GraphicsResource()
+        {
+        }
+
         public void Dispose()
         {
         }

@@ -3,9 +3,13 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public class PresentationParameters
     {
-        public int BackBufferWidth { get; set; } = 1280;
+        internal PresentationParameters()
+        {
+        }
 
-        public int BackBufferHeight { get; set; } = 720;
+        public int BackBufferWidth { get; internal set; } = 1280;
+
+        public int BackBufferHeight { get; internal set; } = 720;
 
         public bool EnableAutoDepthStencil { get; set; }
     }

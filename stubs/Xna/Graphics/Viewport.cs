@@ -3,11 +3,11 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public struct Viewport
     {
-        public int X { get; set; }
+        public int X { get; }
 
         public int Y { get; set; }
 
-        public int Width { get; set; }
+        public int Width { get; internal set; }
 
         public int Height { get; set; }
 
