@@ -130,11 +130,19 @@ namespace Legends.GameStateManagement
         #region Public Methods
 
         /// <summary>
-        /// Starts the screen's exit: it transitions off and then removes itself.
+        /// Starts the screen's exit: a screen with no TransitionOffTime is removed at once, others
+        /// transition off and then remove themselves.
         /// </summary>
         public void ExitScreen()
         {
-            isExiting = true;
+            if (TransitionOffTime == TimeSpan.Zero)
+            {
+                ScreenManager.RemoveScreen(this);
+            }
+            else
+            {
+                isExiting = true;
+            }
         }
 
         #endregion
