@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Legends.Objectives;
 using Legends.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static Legends.Tests.GameRunner;
 
 namespace Legends.Tests
 {
@@ -22,7 +22,7 @@ namespace Legends.Tests
             // time, and none while not firing.
             using (GameRunner run = new GameRunner())
             {
-                PlayAirShowScreen show = StartAirShow(run);
+                PlayAirShowScreen show = run.PlayThroughMenus<PlayAirShowScreen>(3, 1);
                 AircraftInGame p1 = Field<AircraftInGame>(show, "_playerOneAircraft");
                 Assert.IsType<SkywritingTrail>(p1.ShootSystem);
                 ParticleSystem smoke = Field<ParticleSystem>(p1.ShootSystem, "_skywritingTrailParticles");
@@ -52,7 +52,7 @@ namespace Legends.Tests
             // trails smoke; kept together they crash, explode and respawn whole.
             using (GameRunner run = new GameRunner())
             {
-                PlayAirShowScreen show = StartAirShow(run);
+                PlayAirShowScreen show = run.PlayThroughMenus<PlayAirShowScreen>(3, 1);
                 // Past player one's 2 s of invulnerability from the start.
                 run.Seconds(2.5);
                 run.Press(Keys.F2);
@@ -158,39 +158,13 @@ namespace Legends.Tests
             }
         }
 
-        private static PlayAirShowScreen StartAirShow(GameRunner run)
-        {
-            ToPlayMenu(run);
-            for (int i = 0; i < 3; i++)
-                run.Press(Keys.Down);
-            run.Press(Keys.Enter);
-            run.WaitFor<LobbyScreen>();
-            run.Seconds(1);
-            run.Press(Keys.Enter);
-            run.WaitFor<LoadingScreen>();
-            run.Seconds(1);
-            run.Press(Keys.Enter);
-            return run.WaitFor<PlayAirShowScreen>();
-        }
-
         private static PlayFlightSchoolScreen StartFlightSchool(GameRunner run)
         {
-            ToPlayMenu(run);
+            run.ToPlayMenu();
             for (int i = 0; i < 4; i++)
                 run.Press(Keys.Down);
             run.Press(Keys.Enter);
             return run.WaitFor<PlayFlightSchoolScreen>();
-        }
-
-        private static void ToPlayMenu(GameRunner run)
-        {
-            run.Seconds(8);
-            run.Press(Keys.Enter);
-            run.WaitFor<MainMenuScreen>();
-            run.Seconds(1);
-            run.Press(Keys.Enter);
-            run.WaitFor<PlayMenuScreen>();
-            run.Seconds(1);
         }
 
         /// <summary>Steps the game until the condition holds, for at most the given time.</summary>
@@ -223,17 +197,6 @@ namespace Legends.Tests
         private static ParticleVertex Particle(ParticleSystem system, int n)
         {
             return Field<ParticleVertex[]>(system, "particles")[n];
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            for (Type type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
         }
     }
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Legends.Screens;
 using Legends.Shapes;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static Legends.Tests.GameRunner;
 using Color = Microsoft.Xna.Framework.Graphics.Color;
 
 namespace Legends.Tests
@@ -32,10 +31,7 @@ namespace Legends.Tests
                 AircraftInGame enemy = Cpu(play, Teams.Axis, 0);
                 ClearSky(play, p1, enemy);
 
-                Keyboard.Press(Keys.B);
-                Fly(run, 30, p1, enemy, Near);
-                Keyboard.Release(Keys.B);
-                Fly(run, 90, p1, enemy, Near);
+                Burst(run, 30, p1, enemy);
 
                 PlayerStats stats = PlayerOne.Stats;
                 int hits = stats.BulletHitsFor;
@@ -94,10 +90,7 @@ namespace Legends.Tests
                 ClearSky(play, p1, enemy, ally);
 
                 // A human burst of two shots.
-                Keyboard.Press(Keys.B);
-                Fly(run, 6, p1, enemy, Near);
-                Keyboard.Release(Keys.B);
-                Fly(run, 90, p1, enemy, Near);
+                Burst(run, 6, p1, enemy);
                 int hits = PlayerOne.Stats.BulletHitsFor;
                 Assert.InRange(hits, 1, 4);
                 Assert.Equal(1f - Bullet.BULLET_DAMAGE_MAX * damageFactor * hits, enemy.Health, 4);
@@ -147,10 +140,7 @@ namespace Legends.Tests
                 AircraftInGame ally = Cpu(play, Teams.Allies, 0);
                 ClearSky(play, p1, ally);
 
-                Keyboard.Press(Keys.B);
-                Fly(run, 12, p1, ally, Near);
-                Keyboard.Release(Keys.B);
-                Fly(run, 90, p1, ally, Near);
+                Burst(run, 12, p1, ally);
 
                 PlayerStats stats = PlayerOne.Stats;
                 int hits = stats.TeamDamage;
@@ -176,7 +166,7 @@ namespace Legends.Tests
                 PlayScreen play = StartAirWar(run, GameSpeed.Normal);
                 AircraftInGame p1 = PlayerAircraft(play, ParticipantIndex.One);
                 ClearSky(play, p1);
-                string shown = Shown(run, () => EarnAward(run, play, p1, 25));
+                string shown = run.Shown(() => EarnAward(run, play, p1, 25), 2);
                 Assert.Equal(4, p1.SecondaryAmmo);
                 Assert.Contains("+2 Rockets awarded! Rocket level #2 achieved.", shown);
             }
@@ -186,7 +176,7 @@ namespace Legends.Tests
                 AircraftInGame p1 = PlayerAircraft(play, ParticipantIndex.One);
                 ClearSky(play, p1);
                 p1.SecondaryAmmo = Constants.RocketCap - 1;
-                string shown = Shown(run, () => EarnAward(run, play, p1, 16));
+                string shown = run.Shown(() => EarnAward(run, play, p1, 16), 2);
                 Assert.Equal(Constants.RocketCap, p1.SecondaryAmmo);
                 Assert.Contains("ROCKETS FULL! Rocket level #2 achieved!", shown);
             }
@@ -418,6 +408,16 @@ namespace Legends.Tests
                 Fly(run, 1, shooter, target, distance);
         }
 
+        /// <summary>Fires the guns for the given frames at the target ahead, then flies on 90 frames
+        /// while the bullets land.</summary>
+        private static void Burst(GameRunner run, int frames, AircraftInGame shooter, AircraftInGame target)
+        {
+            Keyboard.Press(Keys.B);
+            Fly(run, frames, shooter, target, Near);
+            Keyboard.Release(Keys.B);
+            Fly(run, 90, shooter, target, Near);
+        }
+
         /// <summary>Fires at enemies until the next award, and checks it came on the hit that
         /// reached the threshold.</summary>
         private static void EarnAward(GameRunner run, PlayScreen play, AircraftInGame p1, int threshold)
@@ -436,36 +436,6 @@ namespace Legends.Tests
             Assert.Equal(level + 1, stats.RocketAwardLevel);
             Assert.InRange(threshold, before - start + 1, stats.BulletHitsFor - start);
             Assert.Equal(stats.BulletHitsFor - start - threshold, stats.RocketProgress);
-        }
-
-        /// <summary>What the stand-in prints while the action runs and a moment after; it prints
-        /// a changed frame at most twice a second of real time.</summary>
-        private static string Shown(GameRunner run, Action action)
-        {
-            TextWriter console = Console.Out;
-            StringWriter shown = new StringWriter();
-            Console.SetOut(shown);
-            try
-            {
-                action();
-                Thread.Sleep(600);
-                run.Frames(2);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return shown.ToString();
-        }
-
-        private static Player PlayerOne
-        {
-            get { return LegendsGame.PlayerManager[ParticipantIndex.One]; }
-        }
-
-        private static TeamStats TeamStats(PlayScreen play, Teams team)
-        {
-            return play.World.TeamsList[team].Stats;
         }
 
         /// <summary>A part with a proximity sphere at its origin and one piece of radius 1.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Legends.GameStateManagement;
 using Legends.Messages;
@@ -10,27 +9,16 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static Legends.Tests.GameRunner;
 
 namespace Legends.Tests
 {
     /// <summary>The lobby (J7), the loading screen that follows it (J8) and the trial locks.</summary>
     public class LobbyTests
     {
-        private static Player PlayerOne
-        {
-            get { return LegendsGame.PlayerManager.Players[0]; }
-        }
-
         private static Player PlayerTwo
         {
             get { return LegendsGame.PlayerManager.Players[1]; }
-        }
-
-        // Reads a private field of the game's own objects.
-        private static T Field<T>(object owner, string name)
-        {
-            FieldInfo field = owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-            return (T)field.GetValue(owner);
         }
 
         private static LobbyPlayerState State(LobbyScreen lobby, int player)

@@ -1,12 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Legends.GameStateManagement;
 using Legends.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static Legends.Tests.GameRunner;
 
 namespace Legends.Tests
 {
@@ -24,7 +23,8 @@ namespace Legends.Tests
             using (GameRunner run = new GameRunner())
             using (Shown shown = new Shown())
             {
-                PlayScreen play = PlayThroughMenus(run, 0);
+                PlayScreen play = run.PlayThroughMenus<PlayScreen>(0, 2);
+                run.Seconds(1);
                 Assert.Equal(5, play.World.AlliesTeamCount);
                 Assert.Equal(5, play.World.AxisTeamCount);
                 AircraftInGame cpu = Aircraft(play, "-CPU");
@@ -37,8 +37,8 @@ namespace Legends.Tests
                 Assert.NotEqual(start, cpu.WorldPosition);
                 run.WaitFor<GameOverScreen>(60);
 
-                IStats allies = Team(play, Teams.Allies);
-                IStats axis = Team(play, Teams.Axis);
+                IStats allies = TeamStats(play, Teams.Allies);
+                IStats axis = TeamStats(play, Teams.Axis);
                 Assert.True(allies.BulletHitsFor > 0 && axis.BulletHitsFor > 0);
                 Assert.True(allies.Score > 0 && axis.Score > 0);
                 Assert.NotEqual(allies.Score, axis.Score);
@@ -58,7 +58,8 @@ namespace Legends.Tests
             {
                 using (GameRunner run = new GameRunner())
                 {
-                    PlayScreen play = PlayThroughMenus(run, mode[0]);
+                    PlayScreen play = run.PlayThroughMenus<PlayScreen>(mode[0], 2);
+                    run.Seconds(1);
                     Assert.Equal(mode[1], play.World.AlliesTeamCount);
                     Assert.Equal(mode[1], play.World.AxisTeamCount);
                 }
@@ -75,16 +76,16 @@ namespace Legends.Tests
             {
                 PlayScreen play = OpenMatch(run, EndGameTypes.ScoreLimitSmall, 5);
                 play.Paused = true;
-                Team(play, Teams.Allies).AddScore(499);
+                TeamStats(play, Teams.Allies).AddScore(499);
                 run.Seconds(1);
                 Assert.Null(GameRunner.Top<GameOverScreen>());
-                Team(play, Teams.Axis).AddScore(500);
+                TeamStats(play, Teams.Axis).AddScore(500);
                 run.Frames(2);
                 Assert.NotNull(GameRunner.Top<GameOverScreen>());
 
                 play = OpenMatch(run, EndGameTypes.TimeLimitShort, 5);
                 play.Paused = true;
-                Team(play, Teams.Axis).AddScore(1);
+                TeamStats(play, Teams.Axis).AddScore(1);
                 run.Game.TargetElapsedTime = TimeSpan.FromSeconds(1);
                 run.Frames(178);
                 Assert.Null(GameRunner.Top<GameOverScreen>());
@@ -93,18 +94,18 @@ namespace Legends.Tests
 
                 play = OpenMatch(run, EndGameTypes.TimeLimitShort, 5);
                 play.Paused = true;
-                Team(play, Teams.Allies).AddScore(3);
-                Team(play, Teams.Axis).AddScore(3);
+                TeamStats(play, Teams.Allies).AddScore(3);
+                TeamStats(play, Teams.Axis).AddScore(3);
                 run.Game.TargetElapsedTime = TimeSpan.FromSeconds(1);
                 run.Frames(200);
                 Assert.Null(GameRunner.Top<GameOverScreen>());
-                Team(play, Teams.Allies).AddScore(1);
+                TeamStats(play, Teams.Allies).AddScore(1);
                 run.Frames(2);
                 Assert.NotNull(GameRunner.Top<GameOverScreen>());
 
                 play = OpenMatch(run, EndGameTypes.None, 5);
                 play.Paused = true;
-                Team(play, Teams.Allies).AddScore(5000);
+                TeamStats(play, Teams.Allies).AddScore(5000);
                 run.Game.TargetElapsedTime = TimeSpan.FromSeconds(1);
                 run.Frames(700);
                 Assert.Null(GameRunner.Top<GameOverScreen>());
@@ -133,13 +134,13 @@ namespace Legends.Tests
                 stats.AddDeath(false);
                 stats.AddTeamDamage();
                 stats.AddTeamDamage();
-                Team(play, Teams.Allies).AddScore(600);
+                TeamStats(play, Teams.Allies).AddScore(600);
                 run.WaitFor<GameOverScreen>(2);
 
                 string text = shown.Next(run);
                 Assert.Contains("You won!", text);
                 Assert.Contains("The Allies were victorious!", text);
-                Assert.Matches(ScoreLine(Team(play, Teams.Allies).Score, Team(play, Teams.Axis).Score), text);
+                Assert.Matches(ScoreLine(TeamStats(play, Teams.Allies).Score, TeamStats(play, Teams.Axis).Score), text);
                 Assert.Contains("\"Pilot 1\"", text);
                 Assert.Contains("\nScore    " + stats.Score + "\n", text);
                 Assert.Contains("\nKills    " + stats.Kills + "\n", text);
@@ -161,7 +162,7 @@ namespace Legends.Tests
             using (Shown shown = new Shown())
             {
                 PlayScreen play = OpenMatch(run, EndGameTypes.ScoreLimitSmall, 5);
-                Team(play, Teams.Axis).AddScore(600);
+                TeamStats(play, Teams.Axis).AddScore(600);
                 run.WaitFor<GameOverScreen>(2);
                 string text = shown.Next(run);
                 Assert.Contains("You failed!", text);
@@ -170,7 +171,7 @@ namespace Legends.Tests
                 play = OpenMatch(run, EndGameTypes.ScoreLimitSmall, 5);
                 run.Press(Keys.F2);
                 LegendsGame.PlayerManager.PlayerTwo.Stats.AddScore(77);
-                Team(play, Teams.Axis).AddScore(600);
+                TeamStats(play, Teams.Axis).AddScore(600);
                 run.WaitFor<GameOverScreen>(2);
                 text = shown.Next(run);
                 Assert.Contains("Victory to Pilot 2", text);
@@ -189,7 +190,7 @@ namespace Legends.Tests
             using (GameRunner run = new GameRunner())
             {
                 PlayScreen play = OpenMatch(run, EndGameTypes.ScoreLimitSmall, 5);
-                Team(play, Teams.Allies).AddScore(600);
+                TeamStats(play, Teams.Allies).AddScore(600);
                 GameOverScreen over = run.WaitFor<GameOverScreen>(2);
                 run.Seconds(4);
                 run.Press(Keys.Enter);
@@ -200,10 +201,10 @@ namespace Legends.Tests
                 run.Seconds(1);
                 Assert.Null(GameRunner.Top<GameOverScreen>());
                 Assert.Same(play, GameRunner.Top<PlayScreen>());
-                Assert.True(Team(play, Teams.Allies).Score < 500);
+                Assert.True(TeamStats(play, Teams.Allies).Score < 500);
                 Assert.Equal(5, play.World.AlliesTeamCount);
 
-                Team(play, Teams.Allies).AddScore(600);
+                TeamStats(play, Teams.Allies).AddScore(600);
                 run.WaitFor<GameOverScreen>(2);
                 run.Seconds(5.5);
                 run.Press(Keys.Escape);
@@ -303,31 +304,6 @@ namespace Legends.Tests
             }
         }
 
-        /// <summary>Drives the menus from the splash to a running match of the given mode (0 Air
-        /// war, 1 Patrol, 2 Duel) with the lobby's defaults.</summary>
-        private static PlayScreen PlayThroughMenus(GameRunner run, int mode)
-        {
-            run.Seconds(8);
-            run.Press(Keys.Enter);
-            run.WaitFor<MainMenuScreen>();
-            run.Seconds(1);
-            run.Press(Keys.Enter);
-            run.WaitFor<PlayMenuScreen>();
-            run.Seconds(1);
-            for (int i = 0; i < mode; i++)
-                run.Press(Keys.Down);
-            run.Press(Keys.Enter);
-            run.WaitFor<LobbyScreen>();
-            run.Seconds(2);
-            run.Press(Keys.Enter);
-            run.WaitFor<LoadingScreen>();
-            run.Seconds(2);
-            run.Press(Keys.Enter);
-            PlayScreen play = run.WaitFor<PlayScreen>();
-            run.Seconds(1);
-            return play;
-        }
-
         /// <summary>Opens a match the way LobbyScreen.LoadPlayScreen does once the loading screen
         /// has cleared the other screens (Sunny, Normal speed), with player one alone, as the lobby
         /// leaves it.</summary>
@@ -344,11 +320,6 @@ namespace Legends.Tests
             return play;
         }
 
-        private static IStats Team(PlayScreen play, Teams team)
-        {
-            return play.World.TeamsList[team].Stats;
-        }
-
         private static AircraftInGame Aircraft(PlayScreen play, string suffix)
         {
             return play.World.Entities.OfType<AircraftInGame>().First(a => a.Name.EndsWith(suffix));
@@ -357,37 +328,6 @@ namespace Legends.Tests
         private static string ScoreLine(int winner, int loser)
         {
             return string.Format(@"(^|\n){0}\s+:\s+{1}\n", winner, loser);
-        }
-
-        /// <summary>Collects what the stand-in prints of the frames shown (at most twice a second
-        /// of real time).</summary>
-        private sealed class Shown : IDisposable
-        {
-            private readonly TextWriter _console = Console.Out;
-            private readonly StringWriter _log = new StringWriter();
-            private int _read;
-
-            public Shown()
-            {
-                Console.SetOut(_log);
-            }
-
-            /// <summary>Waits until the current frame has been printed; returns what was printed
-            /// since the last call.</summary>
-            public string Next(GameRunner run)
-            {
-                Thread.Sleep(600);
-                run.Frames(1);
-                string all = _log.ToString();
-                string text = all.Substring(_read);
-                _read = all.Length;
-                return text;
-            }
-
-            public void Dispose()
-            {
-                Console.SetOut(_console);
-            }
         }
     }
 }

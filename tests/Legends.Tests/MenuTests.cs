@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Legends.GameStateManagement;
 using Legends.Screens;
@@ -84,7 +83,7 @@ namespace Legends.Tests
             {
                 Guide.SimulateTrialMode = false;
                 OpenMainMenu(run);
-                string shown = Shown(run, () => run.Press(Keys.Escape));
+                string shown = run.Shown(() => run.Press(Keys.Escape));
                 Assert.IsType<MessageBoxScreen>(GameRunner.Screens.GetScreens().Last());
                 Assert.Contains("Are you sure you want to quit?", shown);
                 run.Press(Keys.Escape);
@@ -113,7 +112,7 @@ namespace Legends.Tests
                 {
                     for (int i = 0; i < mode; i++)
                         run.Press(Keys.Down);
-                    string shown = Shown(run, () =>
+                    string shown = run.Shown(() =>
                     {
                         run.Press(Keys.Enter);
                         run.WaitFor<LobbyScreen>();
@@ -186,10 +185,10 @@ namespace Legends.Tests
                 // Named entries, listed first, may still hold an earlier test's aircraft.
                 LegendsGame.ConsoleText.NamedText.Clear();
                 LegendsGame.ConsoleText.Add("console probe line");
-                string shown = Shown(run, () => run.Press(Keys.OemTilde));
+                string shown = run.Shown(() => run.Press(Keys.OemTilde));
                 Assert.Contains("console probe line", shown);
                 Assert.Contains("= Main menu =", shown);
-                shown = Shown(run, () => run.Press(Keys.OemTilde));
+                shown = run.Shown(() => run.Press(Keys.OemTilde));
                 Assert.DoesNotContain("console probe line", shown);
                 Assert.Contains("= Main menu =", shown);
             }
@@ -214,7 +213,7 @@ namespace Legends.Tests
                 AircraftInGame[] aircraft = play.World.Entities.OfType<AircraftInGame>().ToArray();
                 Assert.Equal(10, aircraft.Length);
                 string[] before = aircraft.Select(a => Position(a)).ToArray();
-                string shown = Shown(run, () => run.Press(Keys.OemTilde));
+                string shown = run.Shown(() => run.Press(Keys.OemTilde));
                 foreach (AircraftInGame a in aircraft)
                     Assert.Contains(Position(a), shown);
                 run.Seconds(1);
@@ -305,28 +304,6 @@ namespace Legends.Tests
             run.Game.Exit();
             loop.Wait();
             return false;
-        }
-
-        /// <summary>
-        /// What the stand-in prints during the action and the frames after it. It prints a frame
-        /// only when it differs from the last one printed, at most twice a second, hence the wait.
-        /// </summary>
-        private static string Shown(GameRunner run, Action action)
-        {
-            TextWriter stdout = Console.Out;
-            StringWriter shown = new StringWriter();
-            Console.SetOut(shown);
-            try
-            {
-                action();
-                Thread.Sleep(600);
-                run.Frames(1);
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
-            return shown.ToString();
         }
 
         private static string Errors(Action action)
