@@ -374,7 +374,11 @@ namespace Legends.Tests
                 if (aircraft.PlayerIndex == null)
                     aircraft.Pilot = null;
                 if (keep.Contains(aircraft))
+                {
+                    // Aircraft may bump into each other where they spawn before the sky is cleared.
+                    aircraft.Health = 1f;
                     continue;
+                }
                 if (aircraft.PlayerIndex == ParticipantIndex.Two)
                     Place(aircraft, new Vector3(3000, 0, 16), 0f);
                 else if (aircraft.PlayerIndex == null)
