@@ -1,7 +1,6 @@
 // Stand-in for XNA Game Studio 3.1: Cue (XACT). Silent; keeps its state as XACT reports it:
-// prepared until played, then playing, paused or stopped, and the variables set on it.
+// prepared until played, then playing, paused or stopped.
 using System;
-using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Audio
 {
@@ -9,7 +8,6 @@ namespace Microsoft.Xna.Framework.Audio
     {
         private enum State { Prepared, Playing, Paused, Stopped }
 
-        private readonly Dictionary<string, float> variables = new Dictionary<string, float>();
         private State state = State.Prepared;
 
         internal Cue()
@@ -48,7 +46,6 @@ namespace Microsoft.Xna.Framework.Audio
 
         public void SetVariable(string name, float value)
         {
-            variables[name] = value;
         }
 
         public void Dispose()

@@ -1,7 +1,5 @@
 // Stand-in for XNA Game Studio 3.1: Effect. Parameters and techniques are looked up by name
 // (created on first use); Begin, End and CommitChanges draw nothing.
-using System.Collections.Generic;
-
 namespace Microsoft.Xna.Framework.Graphics
 {
     public class Effect : GraphicsResource
@@ -29,13 +27,10 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
-        // A new effect with its own parameters, holding copies of this one's values.
+        // A new effect with its own parameters.
         public Effect Clone(GraphicsDevice device)
         {
-            Effect clone = new Effect();
-            foreach (KeyValuePair<string, EffectParameter> p in Parameters.parameters)
-                clone.Parameters[p.Key].value = p.Value.value;
-            return clone;
+            return new Effect();
         }
     }
 }

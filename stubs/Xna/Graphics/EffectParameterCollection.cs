@@ -5,7 +5,7 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public sealed class EffectParameterCollection
     {
-        internal readonly Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+        private readonly Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
 
         internal EffectParameterCollection()
         {

@@ -1,21 +1,14 @@
-// Stand-in for XNA Game Studio 3.1: VertexStream. Keeps the source set on it.
+// Stand-in for XNA Game Studio 3.1: VertexStream. Draws nothing, so the source set on it is not kept.
 namespace Microsoft.Xna.Framework.Graphics
 {
     public sealed class VertexStream
     {
-        internal VertexBuffer vertexBuffer;
-        internal int offsetInBytes;
-        internal int vertexStride;
-
         internal VertexStream()
         {
         }
 
         public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride)
         {
-            vertexBuffer = vb;
-            this.offsetInBytes = offsetInBytes;
-            this.vertexStride = vertexStride;
         }
     }
 }
