@@ -88,6 +88,8 @@ namespace Legends.Tests
                 AircraftInGame enemy = Cpu(play, Teams.Axis, 0);
                 AircraftInGame ally = Cpu(play, Teams.Allies, 0);
                 ClearSky(play, p1, enemy, ally);
+                // The ally waits behind player one, clear of the burst, until the AI's turn.
+                Place(ally, new Vector3(-1000, 0, 16), 180f);
 
                 // A human burst of two shots.
                 Burst(run, 6, p1, enemy);
