@@ -1,7 +1,8 @@
 // Stand-in for XNA Game Studio 3.1: Keyboard. Reads the keys typed in the terminal that runs the
 // game (without echo) and holds each down for 0.15 s of real time, since a terminal reports no
-// release; a ConsoleKey has the value of the same Keys member. Reads nothing when standard input is
-// not a terminal. Press/Release are stand-in test hooks that hold a key until it is released.
+// release; a ConsoleKey has the value of the same Keys member, a digit is the number pad's and
+// Ctrl+P is PrintScreen. Reads nothing when standard input is not a terminal. Press/Release are
+// stand-in test hooks that hold a key until it is released.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -50,9 +51,15 @@ namespace Microsoft.Xna.Framework.Input
 
         private static Keys FromConsole(ConsoleKeyInfo info)
         {
+            // A terminal has no PrintScreen key: Ctrl+P (print) stands for it.
+            if (info.Key == ConsoleKey.P && (info.Modifiers & ConsoleModifiers.Control) != 0)
+                return Keys.PrintScreen;
+            char c = char.ToUpperInvariant(info.KeyChar);
+            // A terminal can't tell the number pad from the number row; the game reads the pad.
+            if (c >= '0' && c <= '9')
+                return (Keys)(ConsoleKey.NumPad0 + (c - '0'));
             if (info.Key != 0)
                 return (Keys)info.Key;
-            char c = char.ToUpperInvariant(info.KeyChar);
             switch (c)
             {
                 case '`': case '~': return Keys.OemTilde;
@@ -63,7 +70,7 @@ namespace Microsoft.Xna.Framework.Input
                 case ' ': return Keys.Space;
                 case '\r': case '\n': return Keys.Enter;
             }
-            return (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') ? (Keys)c : Keys.None;
+            return c >= 'A' && c <= 'Z' ? (Keys)c : Keys.None;
         }
     }
 }
