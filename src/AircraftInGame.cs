@@ -372,8 +372,7 @@ namespace Legends {
                     ShootSystem.ProjectileSpeedModifier = _aircraftCharacteristics.ModifierSpeed;
                 }
                 if (ShootSecondarySystem != null) {
-                    // Rockets always travel at normal speed, whatever the world speed modifier is.
-                    ShootSecondarySystem.ProjectileSpeedModifier = 1f;
+                    ShootSecondarySystem.ProjectileSpeedModifier = _aircraftCharacteristics.ModifierSpeed;
                 }
 
                 switch (_aircraftState) {

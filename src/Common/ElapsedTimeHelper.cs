@@ -38,9 +38,8 @@ namespace Legends.Common
         /// </summary>
         public static float MoveFactorPerSecond
         {
-            // Milliseconds is only the milliseconds component (0–999), not the total, so a frame
-            // of 1.2 s gives 0.2 rather than 1.2. A 16 ms frame gives 0.016.
-            get { return (((float)_elapsedTime.Milliseconds) / 1000.0f); }
+            // A 16 ms frame gives 0.016.
+            get { return (((float)_elapsedTime.TotalMilliseconds) / 1000.0f); }
         }
 
         /// <summary>

@@ -320,9 +320,7 @@ namespace Legends.Common
 
         public Boolean MenuAltSelect {
             get {
-                // F1 counts here while it is held, not only on its press edge, unlike the
-                // per-player checks.
-                if (KeyboardHelper.Instance.F1) {
+                if (KeyboardHelper.Instance.F1Pressed) {
                     return true;
                 }
 

@@ -171,8 +171,7 @@ namespace Legends.Screens
             Scene.Add(_lobbyAircraft1);
             
             _lobbyAircraft2 = GetMenuAircraft(LegendsGame.PlayerManager[ParticipantIndex.Two].Vehicle, new Vector3(-20f, -5f, 16f));
-            // This sets aircraft one's angle again, overriding the 120 set just above.
-            _lobbyAircraft1.Angle = 180;
+            _lobbyAircraft2.Angle = 180;
             _lobbyAircraft2.LockOnTurnToAngle = false;
             Scene.Add(_lobbyAircraft2);        
             

@@ -156,10 +156,8 @@ namespace Legends.Screens
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // draw texture in with aligned rect
-            ScreenManager.SpriteBatch.Draw(_lastSlideTexture, curTexFullScreen, new Color(255, 255, 255, slideAlpha));
-            // The two textures and rectangles are crossed over here: each texture is drawn into
-            // the rectangle computed for the other one.
-            ScreenManager.SpriteBatch.Draw(_slideTextures[_slideIndex], prevTexFullScreen, new Color(255, 255, 255, nextSlideAlpha));
+            ScreenManager.SpriteBatch.Draw(_lastSlideTexture, prevTexFullScreen, new Color(255, 255, 255, slideAlpha));
+            ScreenManager.SpriteBatch.Draw(_slideTextures[_slideIndex], curTexFullScreen, new Color(255, 255, 255, nextSlideAlpha));
 
             // write out help text when no more slides
             if (_slideIndex == 1 && _slidePosition >= 1)

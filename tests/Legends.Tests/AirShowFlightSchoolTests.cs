@@ -10,7 +10,7 @@ using static Legends.Tests.GameRunner;
 namespace Legends.Tests
 {
     /// <summary>
-    /// Air Show (J14), the damaged aircraft's smoke trail (issue 5) and Flight School (J15),
+    /// Air Show, the damaged aircraft's smoke trail (issue 5) and Flight School,
     /// played through the menus as a player would.
     /// </summary>
     public class AirShowFlightSchoolTests

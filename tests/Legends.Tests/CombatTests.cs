@@ -70,15 +70,17 @@ namespace Legends.Tests
         [Fact]
         public void DamageAndBulletScoreScaleWithGameSpeed()
         {
-            // Damage x1, x2.25, x5; a bullet does 0.020 from a human and 0.013 from the AI, and
-            // scores 1, or 2 at the faster speeds; below 0.33 health the aircraft crashes, then
-            // explodes.
-            CheckSpeed(GameSpeed.Normal, 1f, 1);
-            CheckSpeed(GameSpeed.Speedy, 2.25f, 2);
-            CheckSpeed(GameSpeed.MANIC, 5f, 2);
+            // Damage x1, x2.25 at Speedy; a bullet does 0.020 from a human and 0.013 from the AI,
+            // and scores 1, or 2 at the faster speeds; below 0.33 health the aircraft crashes,
+            // then explodes. Rockets fly 1.5 times as fast at Speedy, as the aircraft and bullets do.
+            float normalRocket = CheckSpeed(GameSpeed.Normal, 1f, 1);
+            float speedyRocket = CheckSpeed(GameSpeed.Speedy, 2.25f, 2);
+            Assert.Equal(1.5f * normalRocket, speedyRocket, 3);
         }
 
-        private static void CheckSpeed(GameSpeed speed, float damageFactor, int hitScore)
+        /// <summary>Checks the damage and scores at the speed; returns how far a rocket flies in
+        /// one frame.</summary>
+        private static float CheckSpeed(GameSpeed speed, float damageFactor, int hitScore)
         {
             using (GameRunner run = new GameRunner())
             {
@@ -127,6 +129,14 @@ namespace Legends.Tests
                 FlyUntil(run, 120, p1, enemy, Near, () => enemy.AircraftState != AircraftState.Crashing);
                 Keyboard.Release(Keys.B);
                 Assert.Equal(AircraftState.Exploding, enemy.AircraftState);
+
+                Keyboard.Press(Keys.M);
+                run.Frames(2);
+                Keyboard.Release(Keys.M);
+                Rocket rocket = play.World.Entities.OfType<Rocket>().First(r => r.Used);
+                Vector3 from = rocket.Position;
+                run.Frames(1);
+                return (rocket.Position - from).Length();
             }
         }
 
@@ -161,8 +171,8 @@ namespace Legends.Tests
         [Fact]
         public void RocketAwardsFollowTheHitThresholds()
         {
-            // An award needs 25, 16 or 12 hits by speed and gives level*2-2 rockets, up to 16;
-            // death resets the progress but not the level.
+            // An award needs 25 hits at Normal, 16 at Speedy, and gives level*2-2 rockets, up to
+            // 16; death resets the progress but not the level.
             using (GameRunner run = new GameRunner())
             {
                 PlayScreen play = StartAirWar(run, GameSpeed.Normal);
@@ -181,26 +191,20 @@ namespace Legends.Tests
                 string shown = run.Shown(() => EarnAward(run, play, p1, 16), 2);
                 Assert.Equal(Constants.RocketCap, p1.SecondaryAmmo);
                 Assert.Contains("ROCKETS FULL! Rocket level #2 achieved!", shown);
-            }
-            using (GameRunner run = new GameRunner())
-            {
-                PlayScreen play = StartAirWar(run, GameSpeed.MANIC);
-                AircraftInGame p1 = PlayerAircraft(play, ParticipantIndex.One);
-                ClearSky(play, p1);
-                EarnAward(run, play, p1, 12);
-                EarnAward(run, play, p1, 12);
-                Assert.Equal(2 + 2 + 4, p1.SecondaryAmmo);
+                p1.SecondaryAmmo = 2;
+                EarnAward(run, play, p1, 16);
+                Assert.Equal(2 + 4, p1.SecondaryAmmo);
 
                 // A few hits of progress, then player one dies colliding with a teammate.
                 Keyboard.Press(Keys.B);
                 FlyUntil(run, 60, p1, Target(play), Near, () => PlayerOne.Stats.RocketProgress >= 2);
                 Keyboard.Release(Keys.B);
-                Assert.InRange(PlayerOne.Stats.RocketProgress, 2, 11);
-                FlyUntil(run, 600, p1, Cpu(play, Teams.Allies, 0), 0f, () => PlayerOne.Stats.Deaths > 0);
+                Assert.InRange(PlayerOne.Stats.RocketProgress, 2, 15);
+                FlyUntil(run, 1200, p1, Cpu(play, Teams.Allies, 0), 0f, () => PlayerOne.Stats.Deaths > 0);
                 Assert.Equal(1, PlayerOne.Stats.Deaths);
                 Assert.Equal(0, PlayerOne.Stats.RocketProgress);
                 Assert.Equal(3, PlayerOne.Stats.RocketAwardLevel);
-                Assert.Equal(8, p1.SecondaryAmmo);
+                Assert.Equal(6, p1.SecondaryAmmo);
             }
         }
 

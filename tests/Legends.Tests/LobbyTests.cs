@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Legends.GameStateManagement;
 using Legends.Messages;
@@ -13,7 +14,7 @@ using static Legends.Tests.GameRunner;
 
 namespace Legends.Tests
 {
-    /// <summary>The lobby (J7), the loading screen that follows it (J8) and the trial locks.</summary>
+    /// <summary>The lobby, the loading screen that follows it and the trial locks.</summary>
     public class LobbyTests
     {
         private static Player PlayerTwo
@@ -53,7 +54,7 @@ namespace Legends.Tests
         [Fact]
         public void PlayerTwoJoinsBothReadyAndTheMatchStarts()
         {
-            // J7 from the menus: F2 joins player two, B and ] ready them, then loading and play.
+            // The lobby from the menus: F2 joins player two, B and ] ready them, then loading and play.
             using (GameRunner run = new GameRunner())
             {
                 run.Seconds(8);
@@ -147,8 +148,9 @@ namespace Legends.Tests
         [Fact]
         public void LoadingScreenShowsHintsNextHintAndPlayNow()
         {
-            // J8: "Loading..." (select ignored) until the lobby is gone, then "Get ready... N" with a
-            // hint; E shows the next hint and restarts the timer; select plays at once ("Play NOW!").
+            // "Loading..." (select ignored) until the lobby is gone, then "Get ready... N" with a
+            // hint; E or F1 shows the next hint and restarts the timer; select plays at once
+            // ("Play NOW!").
             using (GameRunner run = new GameRunner())
             {
                 OpenLobby(run, GameMode.AirWar);
@@ -168,6 +170,12 @@ namespace Legends.Tests
                 run.Press(Keys.E);
                 Assert.True(Field<float>(loading, "_timeRemaining") > 7.9f);
                 Assert.NotEqual(hint, HintShown(loading));
+
+                // F1, held as a terminal holds a key, moves on by exactly one hint.
+                Queue<Hints> queue = Field<Queue<Hints>>(LegendsGame.HintSystem, "_hintsQueue");
+                Hints[] before = queue.ToArray();
+                run.Hold(Keys.F1, 0.15);
+                Assert.Equal(before.Skip(1).Concat(before.Take(1)), queue);
 
                 run.Press(Keys.Enter);
                 run.WaitFor<PlayScreen>(0.1);

@@ -10,8 +10,8 @@ using static Legends.Tests.GameRunner;
 namespace Legends.Tests
 {
     /// <summary>
-    /// Air War, Patrol and Duel (J9), the game-over screen (J10), the pause menu (J11) and player
-    /// two joining a running match (J13).
+    /// Air War, Patrol and Duel, the game-over screen, the pause menu and player two joining a
+    /// running match.
     /// </summary>
     public class MatchTests
     {

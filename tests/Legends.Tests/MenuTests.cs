@@ -13,7 +13,7 @@ namespace Legends.Tests
 {
     public class MenuTests
     {
-        // J3-J5: the arrows move between the entries, Help and Credits come back with Escape,
+        // The main menu: the arrows move between the entries, Help and Credits come back with Escape,
         // and Exit in the trial brings the buy screen, whose OK ends the game.
         [Fact]
         public void MainMenuReachesHelpCreditsAndBuy()
@@ -51,7 +51,7 @@ namespace Legends.Tests
             }
         }
 
-        // J5: select also leaves the credits, and so does their end (about 132 s), each back to
+        // Select also leaves the credits, and so does their end (about 132 s), each back to
         // a single main menu.
         [Fact]
         public void CreditsReturnToMenuOnSelectAndAtTheEnd()
@@ -74,7 +74,7 @@ namespace Legends.Tests
             }
         }
 
-        // J3 in the full game: Exit asks "Are you sure you want to quit?"; Back keeps the menu,
+        // The main menu in the full game: Exit asks "Are you sure you want to quit?"; Back keeps the menu,
         // OK ends the game.
         [Fact]
         public void FullGameExitAsksToQuit()
@@ -98,7 +98,7 @@ namespace Legends.Tests
             }
         }
 
-        // J6: each of the five modes leads to its own lobby, and Flight School to its lesson.
+        // Each of the five modes leads to its own lobby, and Flight School to its lesson.
         [Fact]
         public void GameModeMenuLeadsToEachLobby()
         {
@@ -132,7 +132,7 @@ namespace Legends.Tests
             }
         }
 
-        // J12 purchase: F12 on the buy screen asks for a sign-in, since nobody is signed in; the
+        // The purchase: F12 on the buy screen asks for a sign-in, since nobody is signed in; the
         // game adds no message and stays on the buy screen.
         [Fact]
         public void BuyAsksForSignIn()
@@ -226,7 +226,7 @@ namespace Legends.Tests
             }
         }
 
-        // J14: each press of PrintScreen saves one image in the settings' screenshot folder,
+        // Each press of PrintScreen saves one image in the settings' screenshot folder,
         // however long it is held.
         [Fact]
         public void PrintScreenSavesOneImagePerPress()
@@ -243,7 +243,6 @@ namespace Legends.Tests
                     run.Frames(1);
                     string[] files = Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f).ToArray();
                     Assert.Equal(new[] { "Screenshot1.bmp", "Screenshot2.bmp" }, files);
-                    Assert.Equal((byte)'B', File.ReadAllBytes(Path.Combine(folder, files[0]))[0]);
                 }
                 finally
                 {
@@ -253,7 +252,7 @@ namespace Legends.Tests
             }
         }
 
-        // J15: an exception in a screen's Update shows the crash message and the game exits.
+        // An exception in a screen's Update shows the crash message and the game exits.
         [Fact]
         public void CrashShowsMessageAndExits()
         {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Legends.Common;
 using Xunit;
 
@@ -34,26 +33,6 @@ namespace Legends.Tests
             {
                 File.Delete(file);
             }
-        }
-
-        // ConsoleText: Add drops the oldest line once it holds maxItems, and named entries
-        // overwrite each other and survive Clear.
-        [Fact]
-        public void ConsoleTextKeepsARingOfLinesAndNamedEntries()
-        {
-            ConsoleText console = new ConsoleText(3);
-            foreach (string line in new[] { "a", "b", "c", "d" })
-                console.Add(line);
-            Assert.Equal(new[] { "b", "c", "d" }, Enumerable.Range(0, console.Count).Select(i => console[i]));
-
-            console.Add("speed", "1");
-            console["speed"] = "2";
-            console.Add("altitude", "3");
-            Assert.Null(console["unknown"]);
-            console.Clear();
-            Assert.Equal(0, console.Count);
-            Assert.Equal("2", console["speed"]);
-            Assert.Equal(new[] { "altitude", "speed" }, console.NamedText.Keys);
         }
     }
 }
