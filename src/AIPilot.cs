@@ -276,6 +276,7 @@ namespace Legends
                                         // The threat is front and above me.
 
                                         old360TurnToAngle = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
 
                                         // A wait of 0 lets the heading be re-aimed on every frame
                                         // while the threat stays in front.
@@ -297,6 +298,7 @@ namespace Legends
                                         // Collision at the current heading is imminent.
 
                                         old360TurnToAngle = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
 
                                         // Start turning away from the threat, right away.
 
@@ -318,7 +320,7 @@ namespace Legends
                                              _shoot = aircraft.GunTemperature < 0.9f || RandomHelper.GetRandomFloat(0f, 1f) >= aircraft.GunTemperature;
 
                                             // If the enemy aircraft is not doing loops, I might as well shoot them down.
-                                            if (enemyAircraft != null && enemyAircraft.AircraftState == AircraftState.NormalFlight && aircraft.SecondaryAmmo >= 0)
+                                            if (enemyAircraft != null && enemyAircraft.AircraftState == AircraftState.NormalFlight && aircraft.SecondaryAmmo > 0)
                                             {
                                                 // Chance to use the secondary weapon.
                                                 _shootSecondary = RandomHelper.GetRandomFloat(0f, 1f) >= _secondaryShotChance;
@@ -337,6 +339,7 @@ namespace Legends
                                         // The threat is front and below me.
 
                                         old360TurnToAngle = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
 
                                         _timeToNextDirectionChange = 0;
 
@@ -484,7 +487,7 @@ namespace Legends
                                     this._shoot = aircraft.GunTemperature < 0.9f || RandomHelper.GetRandomFloat(0f, 1f) >= aircraft.GunTemperature;
 
                                     // If the enemy aircraft is not doing loops, I might as well shoot them down.
-                                    if (enemyAircraft != null && enemyAircraft.AircraftState == AircraftState.NormalFlight && aircraft.SecondaryAmmo >= 0)
+                                    if (enemyAircraft != null && enemyAircraft.AircraftState == AircraftState.NormalFlight && aircraft.SecondaryAmmo > 0)
                                     {
                                         // Chance to use the secondary weapon.
                                         _shootSecondary = RandomHelper.GetRandomFloat(0f, 1f) >= _secondaryShotChance;

@@ -864,21 +864,21 @@ namespace Legends {
             this._aircraftState = AircraftState.Crashing;
 
             float x;
-            if (this.Rotation.X > 270.0f) {
+            if (this.Rotation.X > MathHelper.ToRadians(270.0f)) {
                 x = MathHelper.ToRadians(450f);
             }
             else {
                 x = MathHelper.ToRadians(90f);
             }
             float y;
-            if (this.Rotation.Y > EVADE_ROTATION_PER_SECOND) {
+            if (this.Rotation.Y > MathHelper.ToRadians(EVADE_ROTATION_PER_SECOND)) {
                 y = MathHelper.ToRadians(360f);
             }
             else {
                 y = MathHelper.ToRadians(0f);
             }
             float z;
-            if (this.Rotation.Z > 270.0f) {
+            if (this.Rotation.Z > MathHelper.ToRadians(270.0f)) {
                 z = MathHelper.ToRadians(450f);
             }
             else {

@@ -142,6 +142,7 @@ namespace Legends
             particle.Velocity = this.Velocity * _bulletSpeedPerSecond * _projectileSpeedModifier;
             particle.Position = Position;
             particle.Age = 0;
+            particle.AgePerSecond = BulletAgePerSecond;
             particle.Used = true;
             particle.RenderUpdateBehavior = SceneItemRenderUpdateBehavior.RenderAllAndUpdateAll;
             particle.Environment = Environment;

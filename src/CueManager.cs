@@ -121,10 +121,13 @@ namespace Legends
         }
 
         /// <summary>
-        /// Disposes the cues whichever way this is reached, from Dispose or from the finalizer.
+        /// Disposes the cues when called from Dispose; from the finalizer the cues are left alone,
+        /// as they may already have been finalized.
         /// </summary>
         protected virtual void Dispose(Boolean all)
         {
+            if (!all)
+                return;
             IDisposable disposable;
             for (int i = 0; i < Count; )
             {

@@ -186,12 +186,11 @@ namespace Legends
                         float part = 1f / i;
                         SceneItem currentFireball;
 
-                        // The fraction grows by 1/i, 2/i, and so on, and accumulates: with i = 2
-                        // it goes 0.5 then 1.5, so later fireballs can land past the current
-                        // position rather than evenly between the two points.
+                        // The fraction is 1/i, 2/i, and so on up to 1: with i = 2 it goes 0.5
+                        // then 1, so the fireballs are spaced evenly up to the current position.
                         for (int fireballInterval = 1; fireballInterval <= i; fireballInterval++)
                         {
-                            distanceBetween += fireballInterval * part;
+                            distanceBetween = fireballInterval * part;
                             current = MathHelperExtended.LerpVector3(_lastPosition, Position, distanceBetween);
                             currentFireball = MakeFireball(current);
                             if (currentFireball != null)

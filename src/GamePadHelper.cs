@@ -92,6 +92,15 @@ namespace Legends
         }
 
         public bool ThumbStickRightMovementDetected { get { return Math.Abs(ThumbStickRight.X) > 0 || Math.Abs(ThumbStickRight.Y) > 0; } }
+
+        /// <summary>
+        /// returns the right thumbstick angle, on the same 0..360 scale as ThumbStickLeftDegrees
+        /// </summary>
+        public float ThumbStickRightDegrees
+        {
+            get { return (float)(Math.Atan2(ThumbStickRight.Y, ThumbStickRight.X) * 180 / Math.PI) + 180; }
+        }
+
         public Vector2 ThumbStickRight
         {
             get

@@ -34,13 +34,14 @@ namespace Legends
                         if (_musicCue.IsPlaying)
                         {
                             // A playing track switches at once to the new theme; a paused one is
-                            // stopped so the next Resume starts the new theme fresh rather than
-                            // continuing the old one.
+                            // stopped and let go, so the next Resume starts the new theme fresh
+                            // rather than continuing the old one.
                             PlayFromBeginning(_theme);
                         }
                         else if (_musicCue.IsPaused)
                         {
                             _musicCue.Stop(AudioStopOptions.AsAuthored);
+                            _musicCue = null;
                         }
                     }
                 }
@@ -101,12 +102,11 @@ namespace Legends
             _theme = theme;
             if (Sound.MusicEnabled)
             {
-                if (_musicCue != null && _musicCue.IsPlaying)
+                // The old cue is stopped whether playing or paused, before it is replaced.
+                if (_musicCue != null && (_musicCue.IsPlaying || _musicCue.IsPaused))
                 {
                     _musicCue.Stop(stopOptions);
                 }
-                // The old cue is stopped only while playing; a paused old cue is replaced without
-                // being stopped.
                 _musicCue = Sound.PlayMusic(_theme);
             }
         }

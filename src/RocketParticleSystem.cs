@@ -161,6 +161,7 @@ namespace Legends
             particle.Velocity = this.Velocity * _rocketSpeedPerSecond * _projectileSpeedModifier;
             particle.Position = this.Position;                    
             particle.Age = 0f;
+            particle.AgePerSecond = RocketAgePerSecond;
             particle.Used = true;
             particle.RenderUpdateBehavior = Legends.SceneItemRenderUpdateBehavior.RenderAllAndUpdateAll;
             particle.Environment = this.Environment;

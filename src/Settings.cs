@@ -24,13 +24,14 @@ namespace Legends
 
         public static Settings Load(string filename)
         {
-            Stream stream = File.OpenRead(filename);
-            XmlSerializer x = new XmlSerializer(typeof(Settings));
-            // Missing files and malformed XML throw to the caller, and no default Settings is
-            // returned. The XmlReader is not disposed, only the stream beneath it.
-            Settings settings = (Settings)x.Deserialize(XmlReader.Create(stream));
-            stream.Close();
-            return settings;
+            using (Stream stream = File.OpenRead(filename))
+            {
+                XmlSerializer x = new XmlSerializer(typeof(Settings));
+                // Missing files and malformed XML throw to the caller, and no default Settings is
+                // returned. The XmlReader is not disposed, only the stream beneath it, which is
+                // closed whether or not the file could be read.
+                return (Settings)x.Deserialize(XmlReader.Create(stream));
+            }
         }
 
         public GameSpeed GameSpeed;

@@ -261,10 +261,9 @@ namespace Legends
                 if (this._emissionRate > 0)
                 {
                     // The values are compared in milliseconds. Example: 60 per second at rate 1
-                    // gives a threshold of 0.06 ms, so smoke is emitted about once a frame while a
-                    // particle is free. Raising the rate raises the threshold.
+                    // gives an interval of about 16.7 ms. Raising the rate shortens the interval.
                     double smokeDelta = time.TotalMilliseconds - this._timeOfLastSmoke;
-                    double smokePer = (this._maxSmokeEmittedPerSecond * this._emissionRate) / 1000;
+                    double smokePer = 1000 / (this._maxSmokeEmittedPerSecond * this._emissionRate);
                     if (smokeDelta > smokePer)
                     {
                         this.MakeSmoke();

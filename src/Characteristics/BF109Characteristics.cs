@@ -71,9 +71,9 @@ namespace Legends.Characteristics
         //resources should be reclaimed.
         protected virtual void Dispose(bool all)
         {
-            // The null check and the reset make repeated Dispose calls harmless. This branch runs
-            // even when called from the finalizer.
-            if (this._controlModel != null)
+            // The null check and the reset make repeated Dispose calls harmless. From the
+            // finalizer the control model is left alone.
+            if (all && this._controlModel != null)
             {
                 this._controlModel.Dispose();
                 this._controlModel = null;

@@ -82,7 +82,7 @@ namespace Legends.Characteristics
         protected virtual void Dispose(bool all)
         {
             // The null check and nulling make repeated Dispose calls harmless.
-            if (null != _controlModel)
+            if (all && null != _controlModel)
             {
                 _controlModel.Dispose();
                 _controlModel = null;
@@ -91,8 +91,7 @@ namespace Legends.Characteristics
 
 
         /// <summary>
-        /// The finalizer passes false, yet Dispose(bool) ignores the flag and still disposes the
-        /// control model.
+        /// The finalizer passes false, so Dispose(bool) leaves the control model alone.
         /// </summary>
         ~FW190Characteristics()
         {

@@ -105,7 +105,7 @@ namespace Legends.Characteristics
         protected virtual void Dispose(bool all)
         {
             // The null check and reset make repeated Dispose calls harmless.
-            if (_controlModel != null)
+            if (all && _controlModel != null)
             {
                 _controlModel.Dispose();
                 _controlModel = null;
@@ -113,8 +113,7 @@ namespace Legends.Characteristics
         }
 
         /// <summary>
-        /// The finalizer also disposes the control model, even though it runs on the finalizer
-        /// thread.
+        /// The finalizer passes false, so the control model is left alone on the finalizer thread.
         /// </summary>
         ~SpitfireCharacteristics()
         {

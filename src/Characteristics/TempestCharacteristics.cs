@@ -63,12 +63,12 @@ namespace Legends.Characteristics
         }
 
         /// <summary>
-        /// The control model is disposed even when called from the finalizer, and cleared to null
+        /// The control model is disposed, unless called from the finalizer, and cleared to null
         /// so a second Dispose does nothing.
         /// </summary>
         protected virtual void Dispose(bool all)
         {
-            if (_controlModel != null)
+            if (all && _controlModel != null)
             {
                 _controlModel.Dispose();
                 _controlModel = null;

@@ -84,7 +84,7 @@ namespace Legends.Common
         {
             // Works as a ring of lines: once it holds maxItems, the oldest line is dropped. A
             // maxItems of zero still keeps one line.
-            if (_items.Count >= _maxItems)
+            if (_items.Count > 0 && _items.Count >= _maxItems)
             {
                  _items.RemoveAt(0);
             }

@@ -44,7 +44,8 @@ namespace Legends.Common
         /// <summary>
         /// Both halves take the full width and half the height, rounded down. With a height of 721
         /// at Y 0, the top half is 0..359 and the bottom half starts at 360 with height 360, so the
-        /// last pixel row falls in neither half.
+        /// last pixel row falls in neither half. The bottom half starts below the top half, from
+        /// the viewport's own Y.
         /// </summary>
         private void SetViewports(Viewport entireViewport)
         {
@@ -55,7 +56,7 @@ namespace Legends.Common
             // bottom's Y need changing.
             _topViewport.Height = _entireViewport.Height / 2;
             _bottomViewport.Height = _entireViewport.Height / 2;
-            _bottomViewport.Y = _topViewport.Height;
+            _bottomViewport.Y = _entireViewport.Y + _topViewport.Height;
         }
 
         #endregion
@@ -117,11 +118,9 @@ namespace Legends.Common
             {
                 int width;
                 string lwid = widthParam.ToLower(Constants.SupportedCulture);
-                // The -1 is only a placeholder. Subtracting it adds one pixel per star column back
-                // to remainingWidth.
                 if (lwid.StartsWith("*")) //column with "*" will be initially sized at 0 (width), and resized later
                 {
-                    width = -1;
+                    width = 0;
                     starCount++;
                 }
                 else if (lwid.StartsWith("0.")) //proportional sizing of space remaining in safe zone
@@ -188,11 +187,10 @@ namespace Legends.Common
             {
                 var lhgt = rowHeights[i].ToLower(Constants.SupportedCulture);
                 int hgt;
-                // Rows follow the same rules as columns. The -1 placeholder likewise adds one
-                // pixel per star row to remainingHeight.
+                // Rows follow the same rules as columns.
                 if (lhgt.StartsWith("*")) //row with "*" will be initially sized at 0 (height), and resized later
                 {
-                    hgt = -1;
+                    hgt = 0;
                     starCountY++;
                 }
                 else if (lhgt.StartsWith("0.")) //proportional sizing of space remaining in safe zone
@@ -566,7 +564,7 @@ namespace Legends.Common
             if (aspect <= fitAspect)
             {
                 float scaling = (float)toFitRect.Width / (float)rect.Width;
-                int height = (int)((rect.Width * scaling) / fitAspect + 0.5f);
+                int height = (int)((rect.Width * scaling) / aspect + 0.5f);
                 int width = (int)(rect.Width * scaling);
                 // Centres the result vertically; an odd leftover puts the extra pixel below.
                 int yVal = (toFitRect.Height - height) / 2;
@@ -576,7 +574,7 @@ namespace Legends.Common
             {
                 float scaling = (float)toFitRect.Height / (float)rect.Height;
                 int height = (int)(rect.Height * scaling);
-                int width = (int)((rect.Height * scaling) * fitAspect + 0.5f);
+                int width = (int)((rect.Height * scaling) * aspect + 0.5f);
                 // Centres the result horizontally; an odd leftover puts the extra pixel on the
                 // right.
                 int xVal = (toFitRect.Width - width) / 2;

@@ -592,7 +592,7 @@ namespace Legends.Common {
             // When the right stick is idle, LookDirectionAngle and FreeLookVector keep the zero
             // values set at the top of Update.
             if (XInputHelper.GamePads[_controllerIndex].ThumbStickRightMovementDetected) {
-                _lookDirectionAngle = XInputHelper.GamePads[_controllerIndex].ThumbStickLeftDegrees;
+                _lookDirectionAngle = XInputHelper.GamePads[_controllerIndex].ThumbStickRightDegrees;
                 _freeLookVector = XInputHelper.GamePads[_controllerIndex].ThumbStickRight;
             }
         }

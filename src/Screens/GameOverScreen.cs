@@ -43,10 +43,10 @@ namespace Legends.Screens
 
         /// <summary>
         /// Combines the screen's own transition with the controls fade, so the prompts appear only
-        /// once both have finished. _controlsTransitionPosition starts at 1 (hidden) and counts
-        /// down to 0 (fully shown).
+        /// once both have finished and fade out with the screen. _controlsTransitionPosition
+        /// starts at 1 (hidden) and counts down to 0 (fully shown).
         /// </summary>
-        private byte ControlsAlpha { get { return PositionToAlpha((1.0f - TransitionPosition) * _controlsTransitionPosition); } }
+        private byte ControlsAlpha { get { return PositionToAlpha(1.0f - (1.0f - TransitionPosition) * (1.0f - _controlsTransitionPosition)); } }
         private float _controlsTransitionPosition = 1.0f;
 
         public GameOverScreen(Teams winnerTeam, Teams loserTeam, IStats winnerStats, IStats loserStats, IStats player1Stats, IStats player2Stats) : base()
@@ -255,9 +255,9 @@ namespace Legends.Screens
 
             if (TimeToHandleInput <= TimeSpan.Zero)
             {
-                // Counts the fade down by elapsed seconds times the rate constant. It starts only
-                // after the input delay has passed.
-                _controlsTransitionPosition -= (float)(gameTime.ElapsedGameTime.TotalSeconds * Constants.ControlsTextFadeInSeconds);
+                // Counts the fade down over ControlsTextFadeInSeconds. It starts only after the
+                // input delay has passed.
+                _controlsTransitionPosition -= (float)(gameTime.ElapsedGameTime.TotalSeconds / Constants.ControlsTextFadeInSeconds);
 
                 // Clamped only when it leaves the range, so the value settles at exactly 0 and
                 // ControlsAlpha stays fully opaque afterwards.
@@ -326,8 +326,8 @@ namespace Legends.Screens
                 time = (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 8.0) * MathHelper.Pi / 8.0f;
                 float scoreSparkleAngle = time;
 
-                // Each later row is shifted by p·n seconds (0.1, 0.2, 0.3), so the sparkles wobble
-                // out of step with one another.
+                // Each later row is shifted by p·n seconds (0.1, 0.2, 0.3, 0.4), so the sparkles
+                // wobble out of step with one another.
                 time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 1) * 8.0) * MathHelper.Pi / 8.0f;
                 float killsSparkleAngle = time;
 
@@ -336,6 +336,9 @@ namespace Legends.Screens
 
                 time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 3) * 8.0) * MathHelper.Pi / 8.0f;
                 float accuracySparkleAngle = time;
+
+                time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 4) * 8.0) * MathHelper.Pi / 8.0f;
+                float teamDamageSparkleAngle = time;
 
                 float sparkleScale = Constants.ButtonsFontScale;
                 Color nameColor = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
@@ -456,7 +459,7 @@ namespace Legends.Screens
                     if (isBestTeamDamage)
                     {
                         text = ".";
-                        LayoutManager.DrawText(sparkleContext, accuracySparkleAngle, new Vector2(pos.X - size.X - sparkleSize.X, pos.Y + size.Y / 2), PointAlignment.MiddleCenter, text);
+                        LayoutManager.DrawText(sparkleContext, teamDamageSparkleAngle, new Vector2(pos.X - size.X - sparkleSize.X, pos.Y + size.Y / 2), PointAlignment.MiddleCenter, text);
                     }
 
                     pos = LayoutManager.GetPositionInRegion(region, PointAlignment.TopRight);
@@ -568,7 +571,7 @@ namespace Legends.Screens
                     if (isBestTeamDamage)
                     {
                         text = ".";
-                        LayoutManager.DrawText(sparkleContext, accuracySparkleAngle, new Vector2(pos.X + size.X + sparkleSize.X, pos.Y + size.Y / 2), PointAlignment.MiddleCenter, text);
+                        LayoutManager.DrawText(sparkleContext, teamDamageSparkleAngle, new Vector2(pos.X + size.X + sparkleSize.X, pos.Y + size.Y / 2), PointAlignment.MiddleCenter, text);
                     }
 
                     pos = LayoutManager.GetPositionInRegion(region, PointAlignment.TopLeft);

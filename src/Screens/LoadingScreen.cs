@@ -48,7 +48,7 @@ namespace Legends.Screens
             get
             {
                 return PositionToAlpha
-                ((1f - TransitionPosition) * _controlsTransitionPosition);
+                (1f - (1f - TransitionPosition) * (1f - _controlsTransitionPosition));
             }
         }
 
@@ -352,10 +352,9 @@ namespace Legends.Screens
               
                 if (_loadingComplete)
                 {
-                    // Fade speed is the elapsed time multiplied by the constant, so a larger value
-                    // gives a faster fade.
+                    // The prompt fades in over ControlsTextFadeInSeconds.
                     _controlsTransitionPosition -=
-                    (float)(gameTime.ElapsedGameTime.TotalSeconds * Constants.ControlsTextFadeInSeconds);
+                    (float)(gameTime.ElapsedGameTime.TotalSeconds / Constants.ControlsTextFadeInSeconds);
 
                     // Clamping keeps the position in 0..1 so ControlsAlpha stays in range.
                     if (_controlsTransitionPosition <= 0

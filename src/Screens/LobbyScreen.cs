@@ -1158,7 +1158,7 @@ namespace Legends.Screens
             // The icon region runs from the caption's left edge to halfway across the space the
             // caption text leaves free, so the icon sits to the left of the right-aligned word.
             var speedIconRegion = new Rectangle(_gameSpeedCaptionRegion.X, _gameSpeedCaptionRegion.Y,
-                _gameSpeedCaptionRegion.X + (_gameSpeedCaptionRegion.Width - (int)speedSize.X) / 2,
+                (_gameSpeedCaptionRegion.Width - (int)speedSize.X) / 2,
                 _gameSpeedCaptionRegion.Height);
             position = LayoutManager.GetPositionInRegion(speedIconRegion, PointAlignment.MiddleRight);
             LayoutManager.DrawText(textButtonContext, pentagramOscilation, position,

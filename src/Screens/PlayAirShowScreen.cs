@@ -643,7 +643,7 @@ namespace Legends.Screens
                 {
                     // Free-look aims 200 units out along the stick direction, at the sky-plane
                     // depth of 16.
-                    Vector3 lookAt = aircraft.Position + (new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16f));
+                    Vector3 lookAt = aircraft.Position + (new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16f - aircraft.Position.Z));
 
 					camera.CameraStyle = CameraStyle.Default;
                     camera.SetView(aircraft.Position, lookAt, aircraft.Pilot.ZoomOutFull, aircraft.AircraftState == AircraftState.NormalFlight);

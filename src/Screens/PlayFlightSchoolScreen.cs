@@ -657,7 +657,7 @@ namespace Legends.Screens
                 {
                     // POINTER_FADE_FULL is reused here as the free-look distance. Changing it also
                     // changes the pointer fade and the respawn spread.
-                    targetView = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16.0f);
+                    targetView = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16.0f - aircraft.Position.Z);
                     camera.CameraStyle = CameraStyle.Default;
 
                     // Do this first so that we target normal flight when doing our zooming calcs.

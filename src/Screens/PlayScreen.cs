@@ -734,7 +734,7 @@ namespace Legends.Screens
                 else
                 {
                     // Free look aims 200 units along the stick direction, at a fixed z of 16.
-                    Vector3 point = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * 200, 16);
+                    Vector3 point = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * 200, 16 - aircraft.Position.Z);
                     camera.CameraStyle = CameraStyle.Default;
                     camera.SetView(aircraft.Position, point, aircraft.Pilot.ZoomOutFull,
                                    aircraft.AircraftState == AircraftState.NormalFlight);

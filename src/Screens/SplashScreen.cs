@@ -67,8 +67,8 @@ namespace Legends.Screens
 
             _slideTextures = new Texture2D[]
             {
-                ScreenManager.Content.Load<Texture2D>("Content/Textures/Bionic"),
-                ScreenManager.Content.Load<Texture2D>("Content/Textures/Splash")
+                content.Load<Texture2D>("Content/Textures/Bionic"),
+                content.Load<Texture2D>("Content/Textures/Splash")
             };
             // Starting both "previous" and current on slide 0 makes the first cross-fade draw the
             // same image twice, so nothing visible changes.

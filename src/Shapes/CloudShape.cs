@@ -61,7 +61,7 @@ namespace Legends.Shapes
             // Load the textures
             foreach (string cloudTypeName in Constants.CloudTypeNames)
             {
-                // None has no texture file, so it gets no entry; Render would throw for a None
+                // None has no texture file, so it gets no entry; Render draws nothing for a None
                 // cloud.
                 if (cloudTypeName != CloudTypes.None.ToString())
                 {
@@ -96,7 +96,8 @@ namespace Legends.Shapes
 
         public void CreateShape()
         {
-            // A 1x1 plane drawn as two triangles in Render.
+            // A 1x1 plane drawn as two triangles in Render; an earlier call's plane is freed first.
+            Dispose();
             buffer = Plane(1, 1);
             material = colourWhite;
             vertexDecl = new VertexDeclaration(GameInstance.GraphicsDevice,
@@ -106,6 +107,8 @@ namespace Legends.Shapes
         public override void Render()
         {
             base.Render();
+            if (_cloudType == CloudTypes.None)
+                return;
 
             // By default these should be the states that we want
             GameInstance.GraphicsDevice.RenderState.DepthBufferEnable = true;

@@ -88,8 +88,9 @@ namespace Legends.Shapes
             }
 
             // The texture name is the enum name, so each SkyboxTypes value needs a matching
-            // texture file. None is never loaded here because Setup skips it.
-            texture = LegendsGame.ContentManager.Load<Texture2D>(String.Format(textureFileNameFormat, _skyboxType));
+            // texture file. None has none, so it loads nothing.
+            if (_skyboxType != SkyboxTypes.None)
+                texture = LegendsGame.ContentManager.Load<Texture2D>(String.Format(textureFileNameFormat, _skyboxType));
         }
 
         public override void Render()

@@ -58,6 +58,8 @@ namespace Legends.Shapes
 
         public void CreateShape()
         {
+            // Frees the quad and declaration of an earlier call before making new ones.
+            Dispose();
             buffer = Plane(1, 1);
             texture = LegendsGame.ContentManager.Load<Texture2D>("Content/Textures/Smoke");
 

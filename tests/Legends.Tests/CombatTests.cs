@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Legends.Common;
 using Legends.Screens;
 using Legends.Shapes;
 using Microsoft.Xna.Framework;
@@ -117,15 +118,19 @@ namespace Legends.Tests
                 Assert.Equal(aiHits, TeamStats(play, Teams.Allies).BulletHitsAgainst);
 
                 // Firing on: the enemy crashes on the hit that takes it below 0.33, then explodes.
+                // Heading 200 rolls it to 340 degrees, so the crash rolls on to 450, not back to 90.
                 float before = enemy.Health;
                 Keyboard.Press(Keys.B);
                 for (int frame = 0; frame < 300 && enemy.AircraftState == AircraftState.NormalFlight; frame++)
                 {
                     before = enemy.Health;
-                    Fly(run, 1, p1, enemy, Near);
+                    Fly(run, 1, p1, enemy, Near, 200f);
                 }
                 Assert.Equal(AircraftState.Crashing, enemy.AircraftState);
                 Assert.True(before >= 0.33f && enemy.Health < 0.33f, before + " -> " + enemy.Health);
+                Vector3 crashTarget = Field<Vector3>(enemy, "_rotationLerpTarget");
+                Assert.Equal(MathHelper.ToRadians(450f), crashTarget.X, 3);
+                Assert.Equal(MathHelper.ToRadians(450f), crashTarget.Z, 3);
                 FlyUntil(run, 120, p1, enemy, Near, () => enemy.AircraftState != AircraftState.Crashing);
                 Keyboard.Release(Keys.B);
                 Assert.Equal(AircraftState.Exploding, enemy.AircraftState);
@@ -137,6 +142,29 @@ namespace Legends.Tests
                 Vector3 from = rocket.Position;
                 run.Frames(1);
                 return (rocket.Position - from).Length();
+            }
+        }
+
+        [Fact]
+        public void AiPilotTurnsAtAnEnemyAboutToCollideInFront()
+        {
+            // An AI pilot with an enemy aircraft within 30 ahead of it turns towards the enemy.
+            using (GameRunner run = new GameRunner())
+            {
+                PlayScreen play = StartAirWar(run, GameSpeed.Normal);
+                AircraftInGame ai = PlayerAircraft(play, ParticipantIndex.Two);
+                AircraftInGame enemy = Cpu(play, ai.Team == Teams.Allies ? Teams.Axis : Teams.Allies, 0);
+                ClearSky(play, ai, enemy);
+                AIPilot pilot = Assert.IsType<AIPilot>(ai.Pilot);
+                for (int frame = 0; frame < 90; frame++)
+                {
+                    Place(ai, new Vector3(0, 0, 16), 0f);
+                    Place(enemy, new Vector3(20, 8, 16), 0f);
+                    pilot.TurnToAngle = 180f;
+                    run.Frames(1);
+                }
+                float bearing = MathHelperExtended.DegreesFromVector(enemy.WorldPosition + enemy.Velocity - ai.WorldPosition);
+                Assert.InRange(pilot.TurnToAngle, bearing - 3f, bearing + 3f);
             }
         }
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Legends.GameStateManagement;
 using Legends.Screens;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -172,6 +173,28 @@ namespace Legends.Tests
                 run.Seconds(1);
                 Assert.IsType<MainMenuScreen>(Assert.Single(GameRunner.Screens.GetScreens()));
                 Assert.False(Ends(run, 0.5));
+            }
+        }
+
+        // Music: a theme chosen while the music is paused, as the main menu chooses its own,
+        // starts afresh; a paused track is stopped when another is played from the beginning.
+        [Fact]
+        public void MusicStartsTheNewThemeAfterAPause()
+        {
+            using (GameRunner run = new GameRunner())
+            {
+                MusicManager music = LegendsGame.MusicManager;
+                music.PlayFromBeginning(MusicThemeCues.Action);
+                music.Pause();
+                OpenMainMenu(run);
+                Cue cue = GameRunner.Field<Cue>(music, "_musicCue");
+                Assert.Equal(MusicThemeCues.MainTheme, music.Theme);
+                Assert.True(cue.IsPlaying);
+
+                music.Pause();
+                music.PlayFromBeginning(MusicThemeCues.Action);
+                Assert.True(cue.IsStopped);
+                Assert.True(GameRunner.Field<Cue>(music, "_musicCue").IsPlaying);
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using Legends.Common;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace Legends.Tests
@@ -33,6 +35,21 @@ namespace Legends.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        // LayoutManager: a picture fitted to a rectangle keeps its own aspect and is centred on
+        // the axis it overflows; a viewport's bottom half starts half its height below its own top.
+        [Fact]
+        public void LayoutKeepsTheAspectAndSplitsFromTheViewportTop()
+        {
+            Rectangle target = new Rectangle(0, 0, 200, 100);
+            Assert.Equal(new Rectangle(0, -50, 200, 200), LayoutManager.GetRectangleToFitRectangle(new Rectangle(0, 0, 100, 100), target));
+            Assert.Equal(new Rectangle(-100, 0, 400, 100), LayoutManager.GetRectangleToFitRectangle(new Rectangle(0, 0, 400, 100), target));
+
+            LayoutManager layout = new LayoutManager(new Viewport { Y = 100, Height = 600 });
+            Assert.Equal(100, layout.TopViewport.Y);
+            Assert.Equal(400, layout.BottomViewport.Y);
+            Assert.Equal(300, layout.BottomViewport.Height);
         }
     }
 }
