@@ -153,6 +153,7 @@ namespace Legends.Tests
             {
                 PlayScreen play = StartAirWar(run, GameSpeed.Normal);
                 AircraftInGame ai = PlayerAircraft(play, ParticipantIndex.Two);
+                // Player two's side follows the aircraft it last chose, which a lobby may have changed.
                 AircraftInGame enemy = Cpu(play, ai.Team == Teams.Allies ? Teams.Axis : Teams.Allies, 0);
                 ClearSky(play, ai, enemy);
                 AIPilot pilot = Assert.IsType<AIPilot>(ai.Pilot);
