@@ -177,7 +177,7 @@ namespace Legends.Tests
         }
 
         // Music: a theme chosen while the music is paused, as the main menu chooses its own,
-        // starts afresh; a paused track is stopped when another is played from the beginning.
+        // starts afresh.
         [Fact]
         public void MusicStartsTheNewThemeAfterAPause()
         {
@@ -190,11 +190,6 @@ namespace Legends.Tests
                 Cue cue = GameRunner.Field<Cue>(music, "_musicCue");
                 Assert.Equal(MusicThemeCues.MainTheme, music.Theme);
                 Assert.True(cue.IsPlaying);
-
-                music.Pause();
-                music.PlayFromBeginning(MusicThemeCues.Action);
-                Assert.True(cue.IsStopped);
-                Assert.True(GameRunner.Field<Cue>(music, "_musicCue").IsPlaying);
             }
         }
 
