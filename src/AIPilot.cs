@@ -12,10 +12,10 @@ namespace Legends
         public const float PROXIMITY_RANGE = 30f;
         public const float TARGET_RANGE = 300f;
 
-        public const float FORWARD_CONE_ANGLE = 1.1780972f;
-        public const float REAR_CONE_ANGLE = 1.1780972f;
-        public const float ABOVE_CONE_ANGLE = 1.1780972f;
-        public const float BELOW_CONE_ANGLE = 1.1780972f;
+        public const float FORWARD_CONE_ANGLE = AircraftInGame.FORWARD_CONE_ANGLE;
+        public const float REAR_CONE_ANGLE = AircraftInGame.REAR_CONE_ANGLE;
+        public const float ABOVE_CONE_ANGLE = AircraftInGame.ABOVE_CONE_ANGLE;
+        public const float BELOW_CONE_ANGLE = AircraftInGame.BELOW_CONE_ANGLE;
         #endregion
 
         #region Fields
@@ -38,13 +38,13 @@ namespace Legends
         #endregion
         #region Initialisation
         /// <summary>
-        /// _skill is the lerp weight: 0 gives the novice values and 1 gives the skilled values from
+        /// skill is the lerp weight: 0 gives the novice values and 1 gives the skilled values from
         /// World.
         /// </summary>
-        public void ConfigureSkill(World world, float _skill)
+        public void ConfigureSkill(World world, float skill)
         {
-            _secondaryShotChance = MathHelper.Lerp(world.AISecondaryShotChanceNovice, world.AISecondaryShotChanceSkilled, _skill);
-            _throttleEvade = MathHelper.Lerp(world.AIThrottleEvadeNovice, world.AIThrottleEvadeSkilled, _skill);
+            _secondaryShotChance = MathHelper.Lerp(world.AISecondaryShotChanceNovice, world.AISecondaryShotChanceSkilled, skill);
+            _throttleEvade = MathHelper.Lerp(world.AIThrottleEvadeNovice, world.AIThrottleEvadeSkilled, skill);
         }
         #endregion
         #region Properties
@@ -123,10 +123,10 @@ namespace Legends
             _zoomOutFull = false;
             _freeLookDirection = Vector2.Zero;
 
-            // Measured from the last heading change, not from game start; compared against
+            // Measured from the last heading change; compared against
             // _timeToNextDirectionChange in milliseconds to decide whether a new heading may be
             // chosen this frame.
-            double millisecondsSinceStart = time.TotalMilliseconds - _timeOfLastDirectionChange;
+            double millisecondsSinceDirectionChange = time.TotalMilliseconds - _timeOfLastDirectionChange;
 
             _shoot = false;
             _shootSecondary = false;
@@ -148,7 +148,7 @@ namespace Legends
 
             // Offset in degrees added to the current heading. It stays 0 for zones a switch does
             // not list, so those zones keep the current heading.
-            float old360TurnToAngle = 0f;
+            float turnOffset = 0f;
             switch (highestThreat.Type)
             {
                 #region Proximity
@@ -162,59 +162,56 @@ namespace Legends
 
                         // ...and the proximity threat curently doesn't frighten me.
 
-                        if (millisecondsSinceStart > _timeToNextDirectionChange)
+                        if (millisecondsSinceDirectionChange > _timeToNextDirectionChange)
                         {
                             // It is time to change directions.
 
                             switch (highestThreat.Zone)
                             {
                                 case ThreatZones.BehindAndAbove:
-                                    // PROXIMITY_RANGE is reused here as a 30 degree lower bound,
-                                    // so this turn is 30 to 45 degrees. Changing the range
-                                    // constant also changes this angle.
-                                    old360TurnToAngle = RandomHelper.GetRandomFloat(PROXIMITY_RANGE, 45f);
+                                    turnOffset = RandomHelper.GetRandomFloat(30f, 45f);
                                     break;
 
                                 case ThreatZones.Behind:
                                     // Turn to one side, at random.
 
-                                    old360TurnToAngle = RandomHelper.GetRandomFloat(45f, 90f);
+                                    turnOffset = RandomHelper.GetRandomFloat(45f, 90f);
 
                                     if (RandomHelper.GetRandomFloat(0f, 1f) > 0.5f)
                                     {
-                                        old360TurnToAngle = -old360TurnToAngle;
+                                        turnOffset = -turnOffset;
                                     }
                                     break;
 
                                 case ThreatZones.BehindAndBelow:
-                                    old360TurnToAngle = -RandomHelper.GetRandomFloat(PROXIMITY_RANGE, 45f);
+                                    turnOffset = -RandomHelper.GetRandomFloat(30f, 45f);
                                     break;
 
                                 case ThreatZones.FrontAndAbove:
-                                    old360TurnToAngle = RandomHelper.GetRandomFloat(10f, 45f);
+                                    turnOffset = RandomHelper.GetRandomFloat(10f, 45f);
                                     break;
 
                                 case ThreatZones.Front:
                                     // Turn to one side, at random.
 
-                                    old360TurnToAngle = RandomHelper.GetRandomFloat(90f, 135f);
+                                    turnOffset = RandomHelper.GetRandomFloat(90f, 135f);
 
                                     if (RandomHelper.GetRandomFloat(0f, 1f) > 0.5f)
                                     {
-                                        old360TurnToAngle = -old360TurnToAngle;
+                                        turnOffset = -turnOffset;
                                     }
                                     break;
 
                                 case ThreatZones.FrontAndBelow:
-                                    old360TurnToAngle = -RandomHelper.GetRandomFloat(10f, 45f);
+                                    turnOffset = -RandomHelper.GetRandomFloat(10f, 45f);
                                     break;
                             }
 
                             // Aircraft that are damaged fly more erratically.
 
-                            old360TurnToAngle = old360TurnToAngle * MathHelper.Clamp(aircraft.Health, 0.5f, 1f);
+                            turnOffset = turnOffset * MathHelper.Clamp(aircraft.Health, 0.5f, 1f);
 
-                            this._turnToAngle = aircraft.Angle + old360TurnToAngle;
+                            this._turnToAngle = aircraft.Angle + turnOffset;
 
                             _timeOfLastDirectionChange = time.TotalMilliseconds;
 
@@ -227,7 +224,7 @@ namespace Legends
                     {
                         #region Deadly
 
-                        if (millisecondsSinceStart > _timeToNextDirectionChange)
+                        if (millisecondsSinceDirectionChange > _timeToNextDirectionChange)
                         {
                             // Brave only when the threat is an aircraft from another team.
                             // Proximity to a teammate or a non-aircraft always gives the flee or
@@ -275,8 +272,8 @@ namespace Legends
 
                                         // The threat is front and above me.
 
-                                        old360TurnToAngle = threatdeg - aircraft.Angle;
-                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
+                                        turnOffset = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + turnOffset;
 
                                         // A wait of 0 lets the heading be re-aimed on every frame
                                         // while the threat stays in front.
@@ -297,8 +294,8 @@ namespace Legends
 
                                         // Collision at the current heading is imminent.
 
-                                        old360TurnToAngle = threatdeg - aircraft.Angle;
-                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
+                                        turnOffset = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + turnOffset;
 
                                         // Start turning away from the threat, right away.
 
@@ -338,8 +335,8 @@ namespace Legends
 
                                         // The threat is front and below me.
 
-                                        old360TurnToAngle = threatdeg - aircraft.Angle;
-                                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
+                                        turnOffset = threatdeg - aircraft.Angle;
+                                        this._turnToAngle = aircraft.Angle + turnOffset;
 
                                         _timeToNextDirectionChange = 0;
 
@@ -383,7 +380,7 @@ namespace Legends
 
                     // Threat is a real, live enemy who is attempting to get on our tail.
 
-                    if (millisecondsSinceStart > this._timeToNextDirectionChange)
+                    if (millisecondsSinceDirectionChange > this._timeToNextDirectionChange)
                     {
                         // Calculate the angle between...
 
@@ -401,7 +398,7 @@ namespace Legends
 
                                 // The threat is behind me and above, let's turn away from it.
 
-                                old360TurnToAngle = -RandomHelper.GetRandomFloat(PROXIMITY_RANGE, 45f);
+                                turnOffset = -RandomHelper.GetRandomFloat(30f, 45f);
                                 this._timeToNextDirectionChange = GetTimeToNextDirectionChange(500, 1000, aircraft.AircraftCharacteristics.ModifierSpeed);
 
                                 // If I am within the enemy's range, it's best to run fast.
@@ -418,10 +415,10 @@ namespace Legends
 
                                 // The threat is behind me, let's turn away from it.
 
-                                old360TurnToAngle = RandomHelper.GetRandomFloat(135f, 180f);
+                                turnOffset = RandomHelper.GetRandomFloat(135f, 180f);
                                 if (RandomHelper.GetRandomFloat(0f, 1f) > 0.5f)
                                 {
-                                    old360TurnToAngle = -old360TurnToAngle;
+                                    turnOffset = -turnOffset;
                                 }
 
                                 _throttle = 0f;
@@ -439,7 +436,7 @@ namespace Legends
 
                                 // The threat is behind and below, head up away from it, randomly.
 
-                                old360TurnToAngle = RandomHelper.GetRandomFloat(PROXIMITY_RANGE, 45f);
+                                turnOffset = RandomHelper.GetRandomFloat(30f, 45f);
                                 this._timeToNextDirectionChange = GetTimeToNextDirectionChange(500, 1000, aircraft.AircraftCharacteristics.ModifierSpeed);
 
                                 // If I am within the enemy's range, it's best to run fast.
@@ -454,7 +451,7 @@ namespace Legends
 
                                 // The threat is front and above me, turn directly at it.
 
-                                old360TurnToAngle = threatdeg - aircraft.Angle;
+                                turnOffset = threatdeg - aircraft.Angle;
 
                                 this._timeToNextDirectionChange = 0;
 
@@ -469,7 +466,7 @@ namespace Legends
                             case ThreatZones.Front:
 
                                 // The threat is front, shoot at it.
-                                old360TurnToAngle = threatdeg - aircraft.Angle;
+                                turnOffset = threatdeg - aircraft.Angle;
 
                                 this._timeToNextDirectionChange = 0;
 
@@ -505,7 +502,7 @@ namespace Legends
 
                                 // The threat is front below me, turn directly at it.
 
-                                old360TurnToAngle = threatdeg - aircraft.Angle;
+                                turnOffset = threatdeg - aircraft.Angle;
 
                                 this._timeToNextDirectionChange = 0;
 
@@ -521,7 +518,7 @@ namespace Legends
 
                                 // The threat is above, fly away.
 
-                                old360TurnToAngle = RandomHelper.GetRandomFloat(45f, 90f);
+                                turnOffset = RandomHelper.GetRandomFloat(45f, 90f);
                                 this._timeToNextDirectionChange = GetTimeToNextDirectionChange(500, 1000, aircraft.AircraftCharacteristics.ModifierSpeed);
 
                                 _throttle = 0f;
@@ -531,7 +528,7 @@ namespace Legends
 
                                 // The threat is below, fly away.
 
-                                old360TurnToAngle = -RandomHelper.GetRandomFloat(45f, 90f);
+                                turnOffset = -RandomHelper.GetRandomFloat(45f, 90f);
                                 this._timeToNextDirectionChange = GetTimeToNextDirectionChange(500, 1000, aircraft.AircraftCharacteristics.ModifierSpeed);
 
                                 _throttle = 0f;
@@ -540,7 +537,7 @@ namespace Legends
 
                         // Applied to every enemy zone, including those with an offset of 0, which
                         // resets the heading and the timer.
-                        this._turnToAngle = aircraft.Angle + old360TurnToAngle;
+                        this._turnToAngle = aircraft.Angle + turnOffset;
 
                         _timeOfLastDirectionChange = time.TotalMilliseconds;
                     }

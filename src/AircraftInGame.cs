@@ -19,10 +19,10 @@ namespace Legends {
         /// </summary>
         public const float PROXIMITY_RANGE = 25f;
         public const float TARGET_RANGE = 300f;
-        public const float FORWARD_CONE_ANGLE = (float)MathHelper.Pi * 3f / 8f;
-        public const float REAR_CONE_ANGLE = (float)MathHelper.Pi * 3f / 8f;
-        public const float ABOVE_CONE_ANGLE = (float)MathHelper.Pi * 3f / 8f;
-        public const float BELOW_CONE_ANGLE = (float)MathHelper.Pi * 3f / 8f;
+        public const float FORWARD_CONE_ANGLE = MathHelper.Pi * 3f / 8f;
+        public const float REAR_CONE_ANGLE = MathHelper.Pi * 3f / 8f;
+        public const float ABOVE_CONE_ANGLE = MathHelper.Pi * 3f / 8f;
+        public const float BELOW_CONE_ANGLE = MathHelper.Pi * 3f / 8f;
         /// <summary>
         /// This is health lost per second while crashing. From the 0.33 threshold that starts a
         /// crash, one pass of this rate alone takes about 8.8 seconds (0.33 / 0.0375).
@@ -30,8 +30,7 @@ namespace Legends {
         public const float AircraftCrashingDamagePerSecond = 0.0375f;
         private const float EVADE_AGE_PER_SECOND = 1f;
         /// <summary>
-        /// This is used as a rate of 180 degrees per second for crash roll and wobble, and also as
-        /// a 180 threshold in BeginCrashing.
+        /// This is used as a rate of 180 degrees per second for crash roll and wobble.
         /// </summary>
         private const float EVADE_ROTATION_PER_SECOND = 180f;
         /// <summary>
@@ -41,8 +40,7 @@ namespace Legends {
         protected const float PLAYER_RADIUS = 4f;
         /// <summary>
         /// This is the dead band, ±0.01, around the cruising depth Z = 16. Inside the band the
-        /// aircraft snaps to 16 instead of oscillating. IsInvulnerable also compares against this
-        /// value.
+        /// aircraft snaps to 16 instead of oscillating.
         /// </summary>
         protected const float RECENTRE_POS_Z_HYSTERESIS = 0.01f;
         /// <summary>
@@ -115,7 +113,7 @@ namespace Legends {
             : base(game, world, playerVehicle, initialPosition, gunsEnabled) {
             // Optional data
             if (playerIndex != null) {
-                _playerIndex = (ParticipantIndex?)playerIndex;
+                _playerIndex = playerIndex;
             }
             _world = world;
             // Player-related data
@@ -150,12 +148,12 @@ namespace Legends {
             // Both weapon systems are tagged with this team, owner and player, so hits and kills
             // can be credited.
             this.ShootSystem.Team = _team;
-            this.ShootSystem.Owner2 = this;
+            this.ShootSystem.Owner = this;
             this.ShootSystem.Player = _playerIndex;
             this.ShootSystem.World = _world;
 
             this.ShootSecondarySystem.Team = _team;
-            this.ShootSecondarySystem.Owner2 = this;
+            this.ShootSecondarySystem.Owner = this;
             this.ShootSecondarySystem.Player = _playerIndex;
             this.ShootSecondarySystem.World = _world;
             // Each rocket that is fired plays its sound and uses up one round of secondary ammo.
@@ -328,7 +326,7 @@ namespace Legends {
         public bool IsInvulnerable {
             // This is true while the respawn timer is above 0.01, so the last sliver of the fade
             // already counts as vulnerable.
-            get { return (_invulnerability > RECENTRE_POS_Z_HYSTERESIS); }
+            get { return (_invulnerability > 0.01f); }
         }
 
         /// <summary>
@@ -731,7 +729,7 @@ namespace Legends {
             if (_pilot is AIPilot) {
                 // AI rocket ammo is interpolated by team skill: skill 0 gives RocketAwardAmmo, 1
                 // gives RocketCapAI, and 0.5 gives the midpoint.
-                rocketAwardAmmo = Convert.ToInt32((float)MathHelper.Lerp((float)Constants.RocketAwardAmmo, (float)Constants.RocketCapAI, _world.TeamsList[this._team].AISkill));
+                rocketAwardAmmo = Convert.ToInt32(MathHelper.Lerp((float)Constants.RocketAwardAmmo, (float)Constants.RocketCapAI, _world.TeamsList[this._team].AISkill));
                 ((AIPilot)_pilot).ConfigureSkill(_world, _world.TeamsList[this._team].AISkill);
             }
             // Ammo is only ever raised here. A player already holding more than the award keeps
@@ -871,7 +869,7 @@ namespace Legends {
                 x = MathHelper.ToRadians(90f);
             }
             float y;
-            if (this.Rotation.Y > MathHelper.ToRadians(EVADE_ROTATION_PER_SECOND)) {
+            if (this.Rotation.Y > MathHelper.ToRadians(180f)) {
                 y = MathHelper.ToRadians(360f);
             }
             else {
@@ -890,8 +888,7 @@ namespace Legends {
             this._rotationLerpTarget = new Vector3(x, y, z);
             this._rotationLerpStart = this.Rotation;
             this._rotationLerpPosition = 0f;
-            var rotDist = this._rotationLerpTarget - this.Rotation;
-            this._rotationLerpDistance = rotDist.Length();
+            this._rotationLerpDistance = (this._rotationLerpTarget - this.Rotation).Length();
             this.AircraftManeuver = AircraftManeuver.None;
             this._aircraftManeuverPhase = AircraftManeuverPhase.None;
 

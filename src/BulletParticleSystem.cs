@@ -35,7 +35,7 @@ namespace Legends
         ParticipantIndex? _player = null;
         World _world;
         Teams _team;
-        IEntity _owner2;
+        IEntity _owner;
         public BulletParticleSystem(Game game, World world)
             : base(game)
         {
@@ -160,7 +160,7 @@ namespace Legends
             Bullet bullet = null;
             bullet = new Bullet(GameInstance, this.Position);
             bullet.Team = _team;
-            bullet.Owner = _owner2;
+            bullet.Owner = _owner;
             bullet.AgePerSecond = this.BulletAgePerSecond;
             bullet.InitialCenter = new Vector3(0, 0, 0);
             bullet.InitialRotation = new Vector3(0, MathHelper.ToRadians(45), MathHelper.ToRadians(90));
@@ -256,15 +256,15 @@ namespace Legends
             }
         }
 
-        public IEntity Owner2
+        public IEntity Owner
         {
             get
             {
-                return _owner2;
+                return _owner;
             }
             set
             {
-                _owner2 = value;
+                _owner = value;
             }
         }
 

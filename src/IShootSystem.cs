@@ -25,7 +25,7 @@ namespace Legends
         ParticipantIndex? Player { get; set; }
         World World { get; set; }
         Teams Team { get; set; }
-        IEntity Owner2 { get; set; }
+        IEntity Owner { get; set; }
 
         void KillParticles();
 

@@ -79,7 +79,7 @@ namespace Legends
             get
             {
                 // Always zero, as are MaxRange and the other defaults, so callers must tolerate a
-                // zero speed and range and a null Player, World and Owner2.
+                // zero speed and range and a null Player, World and Owner.
                 return 0;
             }
 
@@ -134,7 +134,7 @@ namespace Legends
         /// <summary>
         /// Get or set the owner.
         /// </summary>
-        public IEntity Owner2
+        public IEntity Owner
         {
             get
             {

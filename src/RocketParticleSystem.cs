@@ -18,7 +18,7 @@ namespace Legends
         private bool _shoot;
         private ParticipantIndex? _player = null;
         private Teams _team;
-        private IEntity _owner2;
+        private IEntity _owner;
         private double _timeOfLastRocket;
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Legends
             Rocket result = null;
             result = new Rocket(GameInstance, Position);
             result.Team = _team;
-            result.Owner = _owner2;
+            result.Owner = _owner;
             result.AgePerSecond = RocketAgePerSecond;
             result.InitialCenter = new Vector3(0f, 0f, 0f);
             // Turns the model a quarter turn about Y so that its nose lines up with the direction
@@ -281,10 +281,10 @@ namespace Legends
             set { _team = value; }
         }
 
-        public IEntity Owner2
+        public IEntity Owner
         {
-            get { return _owner2; }
-            set { _owner2 = value; }
+            get { return _owner; }
+            set { _owner = value; }
         }
 
         public float MaxRange

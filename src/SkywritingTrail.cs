@@ -39,7 +39,7 @@ namespace Legends
 
         private Teams _team;
 
-        private IEntity _owner2;
+        private IEntity _owner;
 
         private Xna.Vector3 position;
         private Xna.Vector3 velocity;
@@ -204,10 +204,10 @@ namespace Legends
             set { _team = value; }
         }
 
-        public IEntity Owner2 
+        public IEntity Owner 
         {
-            get { return _owner2; }
-            set { _owner2 = value; }
+            get { return _owner; }
+            set { _owner = value; }
         }
 
         public virtual void KillParticles()
