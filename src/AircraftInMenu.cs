@@ -18,7 +18,7 @@ namespace Legends
         /// rotation is applied.
         /// </summary>
         private float _angle = 180f;
-        private MenuEnvironment _selectedPlayMode = MenuEnvironment.Sunny;
+        private MenuEnvironment _selectedEnvironment = MenuEnvironment.Sunny;
         private float _turnToAngle = 180f;
 
         public AircraftInMenu(Game game, PlayerVehicle playerVehicle, Vector3 initialPosition)
@@ -63,15 +63,15 @@ namespace Legends
             }
         }
 
-        public MenuEnvironment SelectedPlayMode
+        public MenuEnvironment SelectedEnvironment
         {
             get
             {
-                return this._selectedPlayMode;
+                return this._selectedEnvironment;
             }
             set
             {
-                this._selectedPlayMode = value;
+                this._selectedEnvironment = value;
             }
         }
 

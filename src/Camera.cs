@@ -215,8 +215,7 @@ namespace Legends
             // Doubling Y exaggerates the vertical offset, and the vector is not renormalized, so
             // the camera can sit more than 30 units behind the player.
             lookatDirection.Y = lookatDirection.Y * 2;
-            Vector3 pos = playerPosition - lookatDirection * 30;
-            _position = pos;
+            _position = playerPosition - lookatDirection * 30;
             _lookAt = new Vector3(
                 targetPosition.X, 
                 targetPosition.Y, 
@@ -246,9 +245,9 @@ namespace Legends
             //
 
             // Determine where the player should look
-            Vector3 temp = targetPosition - playerPositionCamera;
-            float distance = temp.Length();
-            temp = MathHelperExtended.NormalizeZeroSafe(temp);
+            Vector3 toTarget = targetPosition - playerPositionCamera;
+            float distance = toTarget.Length();
+            toTarget = MathHelperExtended.NormalizeZeroSafe(toTarget);
 
             float maxTargetLookAtDistance;
             float zoomOutMultiplier;
@@ -279,7 +278,7 @@ namespace Legends
             }
             // Calculate the desired lookat
             _desiredLookAt = playerPositionCamera +
-                (temp * (MathHelper.Clamp(distance, 0, maxTargetLookAtDistance *
+                (toTarget * (MathHelper.Clamp(distance, 0, maxTargetLookAtDistance *
                 MathHelper.Lerp(1.0f, lookAtDistanceMultiplier, zoomOutRatio))));
 
             // With followAhead at 0, Lerp returns the first argument, so Y is unchanged; raising

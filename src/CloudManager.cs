@@ -17,7 +17,7 @@ namespace Legends
         private float _depth = 40;
         private int _maxNumberOfClouds = 10;
         private float _spread = 60;
-        private float _xPositionMax = 40;
+        private float _zPositionMax = 40;
         private float _zPositionMin = 1;
         /// <summary>
         /// Depths of live clouds; each live cloud keeps a distinct Z so sorting by depth gives a
@@ -61,8 +61,8 @@ namespace Legends
         /// </summary>
         public float ZPositionMax
         {
-            get { return this._xPositionMax; }
-            set { this._xPositionMax = value; }
+            get { return this._zPositionMax; }
+            set { this._zPositionMax = value; }
         }
 
         public float Spread
@@ -94,10 +94,10 @@ namespace Legends
                 _cloudsZIndex.Remove(cloud.Position.Z);
             }
 
-            int rnCTypeLen = Constants.CloudTypeNames.Length;
-            rnCTypeLen--;
+            int cloudTypeCount = Constants.CloudTypeNames.Length;
+            cloudTypeCount--;
             // Picks a type from 1 to length minus 1, skipping the first entry of the type names.
-            CloudTypes cloudType = (CloudTypes)Enum.ToObject(typeof(CloudTypes), (RandomHelper.Rand.Next(rnCTypeLen) + 1));
+            CloudTypes cloudType = (CloudTypes)Enum.ToObject(typeof(CloudTypes), (RandomHelper.Rand.Next(cloudTypeCount) + 1));
 
             bool loopUntilUnique = true;
 
@@ -148,7 +148,7 @@ namespace Legends
 
             Vector3 highPos = cloudsCentre;
             highPos += new Vector3(this._spread, this._spread, 0);
-            highPos.Z = this._xPositionMax;
+            highPos.Z = this._zPositionMax;
 
             Vector3 randomPos = RandomHelper.GetRandomVector3(lowPos, highPos);
 
@@ -203,8 +203,8 @@ namespace Legends
             {
                 // Requires CentreAround to be non-empty; each frame one tracked item is picked at
                 // random as the centre.
-                int randomClouds = RandomHelper.GetRandomInt(0, _centreAround.Count);
-                Vector3 cloudsCentre = _centreAround[randomClouds].Position;
+                int randomCentre = RandomHelper.GetRandomInt(0, _centreAround.Count);
+                Vector3 cloudsCentre = _centreAround[randomCentre].Position;
 
                 // At most one cloud is recycled per frame, spreading the replacement cost across
                 // frames.
@@ -307,15 +307,13 @@ namespace Legends
 
         private void SortCloudsByDepth()
         {
-            SceneItemDepthComparer c = new SceneItemDepthComparer();
-            Sort(c);
+            Sort(new SceneItemDepthComparer());
         }
 
 
         private void SortCloudsByCameraDistance(Camera camera)
         {
-            SceneItemDepthCamComparer c = new SceneItemDepthCamComparer(camera.Position);
-            Sort(c);
+            Sort(new SceneItemDepthCamComparer(camera.Position));
         }
 
 

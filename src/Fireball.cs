@@ -127,8 +127,8 @@ namespace Legends
             {
                 float scaleRange = (_maxScale - _minScale);
                 // With the defaults (0 to 10), Age 0.5 gives a scale of 5.
-                float visualAge = _minScale + (scaleRange * Age);
-                this.Scale = new Vector3(visualAge, visualAge, visualAge);
+                float currentScale = _minScale + (scaleRange * Age);
+                this.Scale = new Vector3(currentScale, currentScale, currentScale);
 
                 if (_fadeIn)
                 {
@@ -154,7 +154,7 @@ namespace Legends
 
                 // _angle accumulates in degrees; the modulo keeps the converted value within one
                 // turn.
-                _angle += (float)((double)elapsedTime.TotalSeconds) * _rotationPerSecond;
+                _angle += (float)elapsedTime.TotalSeconds * _rotationPerSecond;
                 float radiansZ = MathHelper.ToRadians(_angle % 360);
                 float radiansX = 0;
                 float radiansY = 0;
@@ -170,8 +170,7 @@ namespace Legends
             byte red = (byte)(MathHelper.Lerp((float)_fireballColor.R, 0, Age));
             byte green = (byte)(MathHelper.Lerp((float)_fireballColor.G, 0, Age));
             byte blue = (byte)(MathHelper.Lerp((float)_fireballColor.B, 0, Age));
-            Color newColor = new Color(red, green, blue);
-            _fireballColorAged = newColor;
+            _fireballColorAged = new Color(red, green, blue);
         }
 
         public override Shape GetShape()

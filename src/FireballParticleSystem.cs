@@ -152,46 +152,47 @@ namespace Legends
 
                 if (_emissionRate > 0f)
                 {
-                    int i = 0;
+                    int fireballCount = 0;
 
                     // A zero clock means nothing has been emitted since the reset, so exactly one
                     // fireball is made.
                     if (_timeOfLastFireball == 0)
                     {
-                        i = 1;
+                        fireballCount = 1;
                     }
                     else
                     {
                         var timeSinceLastFireballMs = time.TotalMilliseconds - _timeOfLastFireball;
                         // The interval in milliseconds between fireballs; at 60 per second and
                         // rate 1 it is about 16.7 ms.
-                        var _fireballIntervalMs = 1000f / (_maxFireballEmittedPerSecond * _emissionRate);
+                        var fireballIntervalMs = 1000f / (_maxFireballEmittedPerSecond * _emissionRate);
                         // Elapsed time is capped at 30 ms, so a long pause never yields a burst;
                         // at 60 per second and rate 1, 30 ms gives round(1.8) = 2 fireballs. A
                         // result of 0 emits nothing and leaves the clock and last position
                         // unchanged, so time keeps building up.
-                        i = Convert.ToInt32( Math.Round( Math.Min(timeSinceLastFireballMs, 30) / _fireballIntervalMs ) );
+                        fireballCount = Convert.ToInt32( Math.Round( Math.Min(timeSinceLastFireballMs, 30) / fireballIntervalMs ) );
                     }
 
-                    if (i == 1)
+                    if (fireballCount == 1)
                     {
                         MakeFireball(Position);
                         _timeOfLastFireball = time.TotalMilliseconds;
                         _lastPosition = Position;
                     }
-                    else if (i > 1)
+                    else if (fireballCount > 1)
                     {
                         Vector3 current;
-                        float distanceBetween = 0f;
-                        float part = 1f / i;
+                        float fraction = 0f;
+                        float part = 1f / fireballCount;
                         SceneItem currentFireball;
 
-                        // The fraction is 1/i, 2/i, and so on up to 1: with i = 2 it goes 0.5
-                        // then 1, so the fireballs are spaced evenly up to the current position.
-                        for (int fireballInterval = 1; fireballInterval <= i; fireballInterval++)
+                        // The fraction is 1/fireballCount, 2/fireballCount, and so on up to 1: with
+                        // fireballCount = 2 it goes 0.5 then 1, so the fireballs are spaced evenly
+                        // up to the current position.
+                        for (int fireballIndex = 1; fireballIndex <= fireballCount; fireballIndex++)
                         {
-                            distanceBetween = fireballInterval * part;
-                            current = MathHelperExtended.LerpVector3(_lastPosition, Position, distanceBetween);
+                            fraction = fireballIndex * part;
+                            current = MathHelperExtended.LerpVector3(_lastPosition, Position, fraction);
                             currentFireball = MakeFireball(current);
                             if (currentFireball != null)
                                 currentFireball.Position = current;
@@ -232,9 +233,7 @@ namespace Legends
             particle.MinScale = _minScale;
             particle.MaxScale = _maxScale;
 
-            float angle = RandomHelper.GetRandomFloat(0f, 360f);
-
-            particle.Angle = angle;
+            particle.Angle = RandomHelper.GetRandomFloat(0f, 360f);
             // GetNegate picks the sign, so the spin goes either way at 10 to 45 degrees per second
             // with the defaults.
             particle.RotationPerSecond = RandomHelper.GetNegate() * RandomHelper.GetRandomFloat(_minFireballRotationPerSecond, _maxFireballRotationPerSecond);
@@ -249,11 +248,11 @@ namespace Legends
             particle.Used = true;
             particle.Environment = Environment;
 
-            float ptclAge = RandomHelper.GetRandomFloat(0f, 1f);
+            float ageRateWeight = RandomHelper.GetRandomFloat(0f, 1f);
             // A random lerp between the min and max age rates, so fireballs live for different
             // lengths of time.
             particle.AgePerSecond = MathHelper.Lerp(_minFireballAgePerSecond, _maxFireballAgePerSecond,
-                ptclAge);
+                ageRateWeight);
 
             particle.MaxOpacity = _maxOpacity;
             particle.FadeIn = _fadeIn;

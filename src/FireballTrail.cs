@@ -115,8 +115,6 @@ namespace Legends
         /// <param name="elapsedTime">Elapsed time</param>
         public override void Update(TimeSpan time, TimeSpan elapsedTime)
         {
-            float timeInSeconds = (float)elapsedTime.TotalSeconds;
-
             // Parent must be set. The trail and the explosion follow the parent's position on
             // every update.
             position = Parent.Position; 

@@ -106,8 +106,7 @@ namespace Legends
             // The cast drops any fraction, and the +1 makes up for the one queue slot that
             // AddParticle always leaves empty. For example, 60 per second over 3 seconds gives 180
             // + 1 = 181 slots, so 180 particles can be alive at once.
-            int totalParticles = (int)(maxDuration * maxParticlesPerSecond) + 1;
-            return totalParticles;
+            return (int)(maxDuration * maxParticlesPerSecond) + 1;
         }
 
         //*********************************************************************

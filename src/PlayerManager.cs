@@ -221,10 +221,10 @@ namespace Legends
             this[ParticipantIndex.Two].Camera.SetProjections(fieldOfView, aspectRatio, nearPlane, farPlane);
         }
 
-        public void SetView(Vector3 vector3)
+        public void SetView(Vector3 playerPosition)
         {
-            this[ParticipantIndex.One].Camera.SetView(vector3);
-            this[ParticipantIndex.Two].Camera.SetView(vector3);
+            this[ParticipantIndex.One].Camera.SetView(playerPosition);
+            this[ParticipantIndex.Two].Camera.SetView(playerPosition);
         }
 
         public void SetCameraPositionPhysicsDefault()

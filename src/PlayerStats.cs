@@ -307,7 +307,7 @@ namespace Legends
         /// <summary>
         /// Returns the kill death ratio.
         /// </summary>
-        public float KillDeathPercentage
+        public float KillDeathRatio
         {
             get
             {

@@ -88,8 +88,7 @@ namespace Legends
         public bool Remove(T item)
         {
             // Removes only the first matching item and returns false if there is none.
-            bool retVal = _items.Remove(item);
-            return retVal;
+            return _items.Remove(item);
         }
 
         /// <summary>

@@ -17,8 +17,8 @@ namespace Legends
         public const float ROCKET_DAMAGE_MAX = 1.0f;
         public const float ROCKET_DAMAGE_MIN = 1.0f;
         private SmokeTrail _smokeTrail;
-        private float _damageMax = 1.0f;
-        private float _damageMin = 1.0f;
+        private float _damageMax = ROCKET_DAMAGE_MAX;
+        private float _damageMin = ROCKET_DAMAGE_MIN;
         private const float ROCKET_RADIUS = 0f;
         /// <summary>
         /// This is static and writable. A change reaches only rockets constructed afterwards,

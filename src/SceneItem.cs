@@ -491,7 +491,7 @@ namespace Legends
         /// </summary>
         public virtual Matrix CalcOrientationMatrix()
         {
-            var rotationMatrix = Matrix.CreateTranslation(this.InitialCenter) *
+            return Matrix.CreateTranslation(this.InitialCenter) *
                                  Matrix.CreateRotationY(this.InitialRotation.Y) *
                                  Matrix.CreateRotationX(this.InitialRotation.X) *
                                  Matrix.CreateRotationZ(this.InitialRotation.Z) *
@@ -500,7 +500,6 @@ namespace Legends
                                  Matrix.CreateRotationY(this.Rotation.Y) *
                                  Matrix.CreateRotationX(this.Rotation.X) *
                                  Matrix.CreateRotationZ(this.Rotation.Z);
-            return rotationMatrix;
         }
 
         /// <summary>

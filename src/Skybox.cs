@@ -56,15 +56,11 @@ namespace Legends
 
         private static Shape ConstructSkyboxShape(Game game, SkyboxTypes skyboxType)
         {
-            Shape shape = null;
-            shape = new SkyboxShape(game, skyboxType);
-            return shape;
+            return new SkyboxShape(game, skyboxType);
         }
 
         public override void Update(TimeSpan time, TimeSpan elapsedTime)
         {
-            bool paused = this.Paused;
-
             this.OrientationMatrix = this.CalcOrientationMatrix();
             base.Update(time, elapsedTime);
         }

@@ -130,9 +130,7 @@ namespace Legends
 
         private static Shape ConstructSmokeShape(Game game)
         {
-            Shape shape = null;
-            shape = new SmokeShape(game);
-            return shape;
+            return new SmokeShape(game);
         }
 
         public override void Update(TimeSpan time, TimeSpan elapsedTime)
@@ -144,11 +142,11 @@ namespace Legends
                 float opacity = 0;
                 if (Used)
                 {
-                    float scale = _maxScale - _minScale;
+                    float scaleRange = _maxScale - _minScale;
                     // Grows linearly with age, e.g. min 0, max 10, Age 0.3 gives scale 3.
-                    float percentageOfScale = _minScale + (scale * Age);
+                    float currentScale = _minScale + (scaleRange * Age);
 
-                    Scale = new Vector3(percentageOfScale, percentageOfScale, percentageOfScale);
+                    Scale = new Vector3(currentScale, currentScale, currentScale);
 
                     if (_fadeIn)
                     {
@@ -191,15 +189,9 @@ namespace Legends
                         _angle = 360 + _angle;
                     }
                     float radians = MathHelper.ToRadians(_angle % 360);
-                    float Rx = 0;
-                    float Ry = 0;
-                    float Rz = 0;
-
-
-                    Rz = radians;
-                    Rotation.Y = Ry;
-                    Rotation.X = Rx;
-                    Rotation.Z = Rz;
+                    Rotation.Y = 0;
+                    Rotation.X = 0;
+                    Rotation.Z = radians;
                 }
 
 

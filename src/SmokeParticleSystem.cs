@@ -263,8 +263,8 @@ namespace Legends
                     // The values are compared in milliseconds. Example: 60 per second at rate 1
                     // gives an interval of about 16.7 ms. Raising the rate shortens the interval.
                     double smokeDelta = time.TotalMilliseconds - this._timeOfLastSmoke;
-                    double smokePer = 1000 / (this._maxSmokeEmittedPerSecond * this._emissionRate);
-                    if (smokeDelta > smokePer)
+                    double timeBetweenSmoke = 1000 / (this._maxSmokeEmittedPerSecond * this._emissionRate);
+                    if (smokeDelta > timeBetweenSmoke)
                     {
                         this.MakeSmoke();
                         this._timeOfLastSmoke = time.TotalMilliseconds;
@@ -298,8 +298,7 @@ namespace Legends
             particle.MinScale = this._minScale;
             particle.MaxScale = this._maxScale;
 
-            float angle = RandomHelper.GetRandomFloat(0, 360);
-            particle.Angle = angle;
+            particle.Angle = RandomHelper.GetRandomFloat(0, 360);
             // GetNegate picks the spin direction. The speed is drawn between 10 and 45 per second
             // by default.
             particle.RotationPerSecond = RandomHelper.GetNegate() *

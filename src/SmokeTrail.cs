@@ -14,8 +14,7 @@ namespace Legends
     public class SmokeTrail : SceneItem
     {
         /// <summary>
-        /// The remaining constants and the random velocity are not used for emission in the code
-        /// shown.
+        /// The remaining constants and the random velocity are not used for emission.
         /// </summary>
         const float trailParticlesPerSecond = 200f;
         const int numExplosionParticles = 30;

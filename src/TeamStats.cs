@@ -228,7 +228,7 @@ namespace Legends
         /// <summary>
         /// kills / deaths
         /// </summary>
-        public float KillDeathPercentage
+        public float KillDeathRatio
         {
             get
             {
@@ -238,7 +238,7 @@ namespace Legends
                     return 0;
                 }
 
-                // A ratio, not a percentage: 6 kills and 4 deaths gives 1.5.
+                // For example, 6 kills and 4 deaths gives 1.5.
                 return (float)_kills / _deaths;
             }
 

@@ -412,9 +412,8 @@ namespace Legends
                     break;
             }
 
-            // The cast assumes every aircraft entity also implements IEntity. An item whose team
-            // is neither Allies nor Axis is still added, but no count changes.
-            _entities.Add((IEntity)item);
+            // An item whose team is neither Allies nor Axis is still added, but no count changes.
+            _entities.Add(item);
         }
 
 
