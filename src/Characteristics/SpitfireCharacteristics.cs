@@ -14,7 +14,7 @@ namespace Legends.Characteristics
         /// The constructor arguments shape the Spitfire's handling; this instance is disposed with
         /// the characteristics.
         /// </summary>
-        IControlModel _controlModel = new AircraftControlModel2D((float)(98), (float)(13), (float)(22.75), 0.01f);
+        IControlModel _controlModel = new AircraftControlModel2D(98f, 13f, 22.75f, 0.01f);
         /// <summary>
         /// Control model
         /// </summary>

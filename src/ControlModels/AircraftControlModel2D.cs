@@ -41,16 +41,16 @@ namespace Legends.ControlModels
             // The largest turn this frame; the modifier scales the base rate.
             float mustBeTurnedDegrees = modifier * _rotationDegreesPerSecond * (float)elapsedTime.TotalSeconds;
 
-            int angle = currentAngle.CompareTo(desiredAngle);
+            int comparison = currentAngle.CompareTo(desiredAngle);
 
 
             //the two 'angles' are different
-            if (angle != 0)
+            if (comparison != 0)
             {
                 float differenceInAngle = 0;
 
                 //desired is is larger, simply get the delta.
-                if (angle < 0)
+                if (comparison < 0)
                 {
                     // Gives the counter-clockwise distance from current to desired, in 0..360.
                     differenceInAngle = desiredAngle - returnable;
@@ -137,8 +137,7 @@ namespace Legends.ControlModels
         {
             // Lerp is not clamped, so extra revs outside 0..1 give speeds below the base or above
             // the maximum. For example, 0.5 with the defaults gives 13 + 0.5*(22.75-13) = 17.875.
-            float returnable = modifier * MathHelper.Lerp(_moveSpeedPerSecond, _maxMoveSpeedPerSecond, extraRevs);
-            return returnable;
+            return modifier * MathHelper.Lerp(_moveSpeedPerSecond, _maxMoveSpeedPerSecond, extraRevs);
         }
 
         public float GetRotationDegreesPerSecond(float modifier)

@@ -100,7 +100,7 @@ namespace Legends.ControlModels
             float rotationZDesired = _rotation.Z;
             float rotationYDesired = _rotation.Y;
             float rotationXDesired = _rotation.X;
-            float percentComplete = 0;
+            float performPositionDelta = 0;
 
             switch (_aircraftManeuverPhase)
             {
@@ -142,8 +142,8 @@ namespace Legends.ControlModels
 
                     // This is the fraction for this frame only, not a running total: 1/60 s over 4
                     // s is about 0.0042.
-                    percentComplete = (float)elapsedTime.TotalSeconds / performDurationSecondsAdjusted;
-                    _performPosition = _performPosition + percentComplete;
+                    performPositionDelta = (float)elapsedTime.TotalSeconds / performDurationSecondsAdjusted;
+                    _performPosition = _performPosition + performPositionDelta;
                     _turnToAngle = 0;
 
                     if (_performPosition >= 1.0f)
@@ -179,25 +179,25 @@ namespace Legends.ControlModels
                         if (_performPosition <= _performRotationPhase1DurationPercent)
                         {
                             _rotation = _rotation + 
-                                        _performRotationPhase1 * (percentComplete / _performRotationPhase1DurationPercent);
+                                        _performRotationPhase1 * (performPositionDelta / _performRotationPhase1DurationPercent);
                         }
                         else if (_performPosition <= _performRotationPhase1DurationPercent + 
                                  _performRotationPhase2DurationPercent)
                         {
                             _rotation = _rotation + 
-                                        _performRotationPhase2 * (percentComplete / _performRotationPhase2DurationPercent);
+                                        _performRotationPhase2 * (performPositionDelta / _performRotationPhase2DurationPercent);
                         }
                         else if (_performPosition <= _performRotationPhase1DurationPercent + 
                                  _performRotationPhase2DurationPercent + 
                                  _performRotationPhase3DurationPercent)
                         {
                             _rotation = _rotation + 
-                                        _performRotationPhase3 * (percentComplete / _performRotationPhase3DurationPercent);
+                                        _performRotationPhase3 * (performPositionDelta / _performRotationPhase3DurationPercent);
                         }
                         else
                         {
                             _rotation = _rotation + 
-                                        _performRotationPhase4 * (percentComplete / _performRotationPhase4DurationPercent);
+                                        _performRotationPhase4 * (performPositionDelta / _performRotationPhase4DurationPercent);
                         }
 
                         _rotation = MathHelperExtended.FixRotationVector3(_rotation);

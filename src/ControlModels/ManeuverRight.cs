@@ -137,7 +137,7 @@ namespace Legends.ControlModels
             //
             // Phase specific operatings
             //
-            const float t2 = MathHelper.Pi * 2f;
+            const float twoPi = MathHelper.Pi * 2f;
             float performPositionDelta;
             float s = _rotation.Z;
             float h = _rotation.Y;
@@ -214,15 +214,15 @@ namespace Legends.ControlModels
                         // lead-out rotates the short way round.
                         if ((_leadOutTargetRotation.X - _rotation.X) > MathHelper.Pi)
                         {
-                            _leadOutTargetRotation.X = _leadOutTargetRotation.X - t2;
+                            _leadOutTargetRotation.X = _leadOutTargetRotation.X - twoPi;
                         }
                         if ((_leadOutTargetRotation.Y - _rotation.Y) > MathHelper.Pi)
                         {
-                            _leadOutTargetRotation.Y = _leadOutTargetRotation.Y - t2;
+                            _leadOutTargetRotation.Y = _leadOutTargetRotation.Y - twoPi;
                         }
                         if ((_leadOutTargetRotation.Z - _rotation.Z) > MathHelper.Pi)
                         {
-                            _leadOutTargetRotation.Z = _leadOutTargetRotation.Z - t2;
+                            _leadOutTargetRotation.Z = _leadOutTargetRotation.Z - twoPi;
                         }
                         this.LeadOut();
                     }

@@ -38,9 +38,9 @@ namespace Legends.Shapes
         {
             // An empty list on either side returns false.
             bool retVal = false;
-            for (int parentBoundingParticleIndex = 0; parentBoundingParticleIndex < Count; parentBoundingParticleIndex++)
+            for (int parentBoundingPartIndex = 0; parentBoundingPartIndex < Count; parentBoundingPartIndex++)
             {
-                BoundingPart p = this[parentBoundingParticleIndex];
+                BoundingPart p = this[parentBoundingPartIndex];
 
                 for (int boundingPartIndex = 0; boundingPartIndex < boundingParts.Count; boundingPartIndex++)
                 {
@@ -60,9 +60,9 @@ namespace Legends.Shapes
         public bool Intersects(BoundingPart boundingPart)
         {
             bool retVal = false;
-            for (int parentBoundingParticleIndex = 0; parentBoundingParticleIndex < Count; parentBoundingParticleIndex++)
+            for (int parentBoundingPartIndex = 0; parentBoundingPartIndex < Count; parentBoundingPartIndex++)
             {
-                BoundingPart p = this[parentBoundingParticleIndex];
+                BoundingPart p = this[parentBoundingPartIndex];
                 if (p.Intersects(boundingPart))
                 {
                     retVal = true;
@@ -80,9 +80,9 @@ namespace Legends.Shapes
         public bool Intersects(BoundingSphere boundingSphere)
         {
             bool retVal = false;
-            for (int parentBoundingParticleIndex = 0; parentBoundingParticleIndex < Count; parentBoundingParticleIndex++)
+            for (int parentBoundingPartIndex = 0; parentBoundingPartIndex < Count; parentBoundingPartIndex++)
             {
-                BoundingPart p = this[parentBoundingParticleIndex];
+                BoundingPart p = this[parentBoundingPartIndex];
                 if (p.Intersects(boundingSphere))
                 {
                     retVal = true;

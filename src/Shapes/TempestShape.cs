@@ -170,8 +170,7 @@ namespace Legends.Shapes
         {
             // Relies on OnCreateDevice having stored a MeshInfo in Model.Tag; before that, this
             // cast throws.
-            var meshInfo = (MeshInfo)Model.Tag;
-            return meshInfo.ExtractBoundingParts();
+            return ((MeshInfo)Model.Tag).ExtractBoundingParts();
         }
         #endregion
         #region Caching/preloading
