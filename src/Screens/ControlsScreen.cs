@@ -95,15 +95,15 @@ namespace Legends.Screens
 
             // Sizes are authored for 1024x768 and scaled per axis; at 1280x720 the width factor is
             // 1.25 and the height factor 0.9375.
-            var screenFactor = (float)this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferWidth / 1024;
+            var widthFactor = (float)this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferWidth / 1024;
             var heightFactor = (float)this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferHeight / 768;
 
-            var screenHeight = Convert.ToInt32(heightFactor * 96);
-            var screenWidth = Convert.ToInt32(screenFactor * 128);
-            var screenImageWidth = Convert.ToInt32(768 * screenFactor);
+            var imageTop = Convert.ToInt32(heightFactor * 96);
+            var imageLeft = Convert.ToInt32(widthFactor * 128);
+            var screenImageWidth = Convert.ToInt32(768 * widthFactor);
             var screenImageHeight = Convert.ToInt32(576 * heightFactor);
 
-            var centerWidth = Convert.ToInt32((int)(screenImageWidth) / 2);
+            var centerWidth = screenImageWidth / 2;
 
             // SaveState restores the device render states after End, so the depth and blend
             // changes below do not leak into later screens.
@@ -113,7 +113,7 @@ namespace Legends.Screens
             graphicsDevice.RenderState.DepthBufferWriteEnable = true;
             graphicsDevice.RenderState.AlphaBlendEnable = true;
 
-            var titleRegion = new Rectangle(screenWidth, screenHeight, screenImageWidth, screenImageHeight);
+            var titleRegion = new Rectangle(imageLeft, imageTop, screenImageWidth, screenImageHeight);
 
             // The texture name is the page enum's name, so each enum value needs a texture of the
             // same name under Content/Textures.

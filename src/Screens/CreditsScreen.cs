@@ -225,7 +225,7 @@ namespace Legends.Screens
             // Turns at pi/8 radians a second, one full turn every 16 seconds; the modulo keeps the
             // angle within one turn.
             _angle += (float)(Math.PI / 8.0D) * (float)gameTime.ElapsedGameTime.TotalSeconds;
-            _angle %= (float)(Math.PI * 2.0D);
+            _angle %= MathHelper.TwoPi;
 
             // Sways the sky by 0.12 radians around a fixed yaw of about 1.037 radians, making a
             // small circle.

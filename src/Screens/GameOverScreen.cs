@@ -312,33 +312,26 @@ namespace Legends.Screens
             Vector2 size;
             string text;
             
-            // Despite the name, this is the colour of the stat text, not of the sparkles.
-            Color sparkleColor = new Color(Color.DarkSlateGray.R, Color.DarkSlateGray.G, Color.DarkSlateGray.B, TransitionAlpha);
+            Color statsColor = new Color(Color.DarkSlateGray.R, Color.DarkSlateGray.G, Color.DarkSlateGray.B, TransitionAlpha);
 
             {
                 // Sparkle effect
 
                 float p = 0.1f;
-                float time;
 
                 // Each sparkle rocks between -π/8 and +π/8 radians (±22.5°). The full swing
                 // repeats every 2π/8, about 0.79 seconds.
-                time = (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 8.0) * MathHelper.Pi / 8.0f;
-                float scoreSparkleAngle = time;
+                float scoreSparkleAngle = (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 8.0) * MathHelper.Pi / 8.0f;
 
                 // Each later row is shifted by p·n seconds (0.1, 0.2, 0.3, 0.4), so the sparkles
                 // wobble out of step with one another.
-                time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 1) * 8.0) * MathHelper.Pi / 8.0f;
-                float killsSparkleAngle = time;
+                float killsSparkleAngle = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 1) * 8.0) * MathHelper.Pi / 8.0f;
 
-                time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 2) * 8.0) * MathHelper.Pi / 8.0f;
-                float deathsSparkleAngle = time;
+                float deathsSparkleAngle = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 2) * 8.0) * MathHelper.Pi / 8.0f;
 
-                time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 3) * 8.0) * MathHelper.Pi / 8.0f;
-                float accuracySparkleAngle = time;
+                float accuracySparkleAngle = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 3) * 8.0) * MathHelper.Pi / 8.0f;
 
-                time = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 4) * 8.0) * MathHelper.Pi / 8.0f;
-                float teamDamageSparkleAngle = time;
+                float teamDamageSparkleAngle = (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds + p * 4) * 8.0) * MathHelper.Pi / 8.0f;
 
                 float sparkleScale = Constants.ButtonsFontScale;
                 Color nameColor = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
@@ -382,7 +375,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Score    {0}", playerStats.Score);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -400,7 +393,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Kills    {0}", playerStats.Kills);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -416,7 +409,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Deaths    {0}", playerStats.Deaths);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -432,7 +425,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     // P1 multiplies by 100 with one decimal place, so an accuracy of 0.253 shows
                     // as about 25.3%. The exact symbol and spacing follow the current culture.
@@ -450,7 +443,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Team damage    {0}", playerStats.TeamDamage);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -466,7 +459,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Bullets fired    {0}", playerStats.BulletsFired);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -476,7 +469,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("Rockets fired    {0}", playerStats.RocketsFired);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopRight, text);
@@ -497,7 +490,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Score", _player2Stats.Score);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -514,7 +507,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Kills", _player2Stats.Kills);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -530,7 +523,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Deaths", _player2Stats.Deaths);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -546,7 +539,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0:P1}    Accuracy", _player2Stats.Accuracy);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -562,7 +555,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Team damage", _player2Stats.TeamDamage);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -578,7 +571,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Bullets fired", _player2Stats.BulletsFired);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);
@@ -588,7 +581,7 @@ namespace Legends.Screens
                     pos = Vector2.Add(pos, playerStatsPos);
 
                     textContext.Font = _statsFont;
-                    textContext.Color = sparkleColor;
+                    textContext.Color = statsColor;
                     textContext.Scale = PLAYER_STATS_SCALE;
                     text = String.Format("{0}    Rockets fired", _player2Stats.RocketsFired);
                     size = LayoutManager.DrawText(textContext, 0.0f, pos, PointAlignment.TopLeft, text);

@@ -25,7 +25,7 @@ namespace Legends.Screens
         Skybox _skybox;
 
         private Rectangle _hintsRegion, _loadingRegion;
-        private Rectangle _footerLeftRegion, _footerRightRegion;  
+        private Rectangle _footerLeftRegion, _footerCenterRegion;  
         IEnvironment _environment;
 
         // If we loading takes a long time, show an indicator.
@@ -127,7 +127,7 @@ namespace Legends.Screens
             cellRects[0, 1]);
 
             _footerLeftRegion = cellRects[0, 0];
-            _footerRightRegion = cellRects[1, 0];
+            _footerCenterRegion = cellRects[1, 0];
             _loadingRegion = cellRects[2, 0];
          
 
@@ -371,7 +371,7 @@ namespace Legends.Screens
                 ControlsAlpha);
 
                     LayoutManager.DrawControlsText(controlsTextContext, buttonsTextContext,
-                _footerRightRegion, PointAlignment.MiddleCenter, PointAlignment.MiddleCenter,
+                _footerCenterRegion, PointAlignment.MiddleCenter, PointAlignment.MiddleCenter,
                 LegendsGame.PlayerManager.DefaultPlayer.Controls.IsGamePadConnected,
                 "{0} Play NOW!", "'");
                 }

@@ -102,8 +102,7 @@ namespace Legends.Screens
 
         private static string FormatGameSpeedText(GameSpeed gameSpeed)
         {
-            string ret = string.Format("{0}", gameSpeed);
-            return ret;
+            return string.Format("{0}", gameSpeed);
         }
 
         private string FormatScoreLimitText(int scoreLimit)
@@ -170,7 +169,7 @@ namespace Legends.Screens
             _lobbyAircraft1.Angle = 120;
             Scene.Add(_lobbyAircraft1);
             
-            _lobbyAircraft2 = GetMenuAircraft(LegendsGame.PlayerManager[ParticipantIndex.Two].Vehicle, new Vector3(-20f, -5f, 16f));
+            _lobbyAircraft2 = GetMenuAircraft(LegendsGame.PlayerManager[ParticipantIndex.Two].Vehicle, new Vector3(-LobbyAircraftX, LobbyAircraftY, 16f));
             _lobbyAircraft2.Angle = 180;
             _lobbyAircraft2.LockOnTurnToAngle = false;
             Scene.Add(_lobbyAircraft2);        
@@ -972,7 +971,7 @@ namespace Legends.Screens
                         
             // The skybox turns one full circle every 16 seconds; the modulo keeps the angle
             // between 0 and two pi.
-            _angle += (float)(MathHelper.TwoPi / 16) * (float)gameTime.ElapsedGameTime.TotalSeconds;
+            _angle += MathHelper.TwoPi / 16 * (float)gameTime.ElapsedGameTime.TotalSeconds;
             _angle %= MathHelper.TwoPi;
 
             // The sky tilts about a third of pi and wobbles by plus or minus 0.12 radians on each
@@ -1065,10 +1064,9 @@ namespace Legends.Screens
             var tinyScale = 1f;
             var whiteAlpha = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
             var darkGreyAlpha = new Color(Color.DarkSlateGray.R, Color.DarkSlateGray.G, Color.DarkSlateGray.B, TransitionAlpha);
-            // Despite its name, this is white, faded by the transition alpha.
-            var blackAlpha = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
+            var nameColor = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
             var smallAlpha = 1f;
-            var mediumAlpha = 1f;
+            var infoScale = 1f;
             var greenAlpha = new Color(Color.LightGreen.R, Color.LightGreen.G, Color.LightGreen.B, TransitionAlpha);
 
 
@@ -1261,7 +1259,7 @@ namespace Legends.Screens
                     if(_gameMode != GameMode.AirShow)
                     {
                         text = string.Format("{0}", "CPU");
-                        textNameContext.Color = blackAlpha;
+                        textNameContext.Color = nameColor;
                         textNameContext.Scale = tinyScale;
                         LayoutManager.DrawText(textNameContext, 0f, _player1NameRegion,
                             PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1280,7 +1278,7 @@ namespace Legends.Screens
                 case LobbyPlayerState.ChoosingAircraft:
 
                     text = string.Format("\"{0}\"", PlayerOne.Name);
-                    textNameContext.Color = blackAlpha;
+                    textNameContext.Color = nameColor;
                     textNameContext.Scale = tinyScale;
                     LayoutManager.DrawText(textNameContext, 0f, _player1NameRegion,
                         PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1288,7 +1286,7 @@ namespace Legends.Screens
                     text = string.Format("{0}\r\nTeam: {1}", Constants.VehicleDisplayNames[(int)(PlayerOne.Vehicle)],
                         PlayerOne.Team);
                     textCaptionContext.Color = darkGreyAlpha;
-                    textCaptionContext.Scale = mediumAlpha;
+                    textCaptionContext.Scale = infoScale;
                     LayoutManager.DrawText(textCaptionContext, 0f, _player1InfoRegion,
                         PointAlignment.MiddleCenter, PointAlignment.MiddleCenter, text);
 
@@ -1332,7 +1330,7 @@ namespace Legends.Screens
                     break;
                 case LobbyPlayerState.Ready:
                     text = string.Format("\"{0}\"", PlayerOne.Name);
-                    textNameContext.Color = blackAlpha;
+                    textNameContext.Color = nameColor;
                     textNameContext.Scale = tinyScale;
                     LayoutManager.DrawText(textNameContext, 0f, _player1NameRegion,
                         PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1340,7 +1338,7 @@ namespace Legends.Screens
                     text = string.Format("{0}\r\nTeam: {1}", Constants.VehicleDisplayNames[(int)(PlayerOne.Vehicle)],
                         PlayerOne.Team);
                     textCaptionContext.Color = darkGreyAlpha;
-                    textCaptionContext.Scale = mediumAlpha;
+                    textCaptionContext.Scale = infoScale;
                     LayoutManager.DrawText(textCaptionContext, 0f, _player1InfoRegion,
                         PointAlignment.MiddleCenter, PointAlignment.MiddleCenter, text);                    
 
@@ -1359,7 +1357,7 @@ namespace Legends.Screens
                     if (_gameMode != GameMode.AirShow)
                     {
                         text = string.Format("{0}", "CPU");
-                        textNameContext.Color = blackAlpha;
+                        textNameContext.Color = nameColor;
                         textNameContext.Scale = tinyScale;
                         LayoutManager.DrawText(textNameContext, 0f, _player2NameRegion,
                             PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1378,7 +1376,7 @@ namespace Legends.Screens
                 case LobbyPlayerState.ChoosingAircraft:
 
                     text = string.Format("\"{0}\"", PlayerTwo.Name);
-                    textNameContext.Color = blackAlpha;
+                    textNameContext.Color = nameColor;
                     textNameContext.Scale = tinyScale;
                     LayoutManager.DrawText(textNameContext, 0f, _player2NameRegion,
                         PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1386,7 +1384,7 @@ namespace Legends.Screens
                     text = string.Format("{0}\r\nTeam: {1}", Constants.VehicleDisplayNames[(int)(PlayerTwo.Vehicle)],
                         PlayerTwo.Team);
                     textCaptionContext.Color = darkGreyAlpha;
-                    textCaptionContext.Scale = mediumAlpha;
+                    textCaptionContext.Scale = infoScale;
                     LayoutManager.DrawText(textCaptionContext, 0f, _player2InfoRegion,
                         PointAlignment.MiddleCenter, PointAlignment.MiddleCenter, text);
 
@@ -1427,7 +1425,7 @@ namespace Legends.Screens
                     break;
                 case LobbyPlayerState.Ready:
                     text = string.Format("\"{0}\"", PlayerTwo.Name);
-                    textNameContext.Color = blackAlpha;
+                    textNameContext.Color = nameColor;
                     textNameContext.Scale = tinyScale;
                     LayoutManager.DrawText(textNameContext, 0f, _player2NameRegion,
                         PointAlignment.MiddleCenter, PointAlignment.TopCenter, text);
@@ -1435,7 +1433,7 @@ namespace Legends.Screens
                     text = string.Format("{0}\r\nTeam: {1}", Constants.VehicleDisplayNames[(int)(PlayerTwo.Vehicle)],
                         PlayerTwo.Team);
                     textCaptionContext.Color = darkGreyAlpha;
-                    textCaptionContext.Scale = mediumAlpha;
+                    textCaptionContext.Scale = infoScale;
                     LayoutManager.DrawText(textCaptionContext, 0f, _player2InfoRegion,
                         PointAlignment.MiddleCenter, PointAlignment.MiddleCenter, text);
 

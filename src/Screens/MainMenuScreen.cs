@@ -76,9 +76,9 @@ namespace Legends.Screens
             }
             else
             {
-                MessageBoxScreen screen2 = new MessageBoxScreen("Are you sure you want to quit?");
-                screen2.Accepted += new EventHandler<EventArgs>(this.ExitMessageBoxAccepted);
-                base.ScreenManager.AddScreen(screen2);
+                MessageBoxScreen messageBox = new MessageBoxScreen("Are you sure you want to quit?");
+                messageBox.Accepted += new EventHandler<EventArgs>(this.ExitMessageBoxAccepted);
+                base.ScreenManager.AddScreen(messageBox);
             }
         }
 
@@ -102,7 +102,7 @@ namespace Legends.Screens
             // The sky drifts at about pi/8 radians per second, one full cycle in 16 seconds, and
             // the angle wraps at 2*pi.
             this._angle += 0.3926991f * ((float)gameTime.ElapsedGameTime.TotalSeconds);
-            this._angle %= 6.2831855f;
+            this._angle %= MathHelper.TwoPi;
             // Yaw sways 0.12 radians either side of a fixed base heading, and pitch sways by the
             // same amount a quarter cycle out of phase, so the sky traces a small circle.
             float y = 1.0367256f + (((float)Math.Sin((double)-this._angle)) * 0.12f);

@@ -238,12 +238,11 @@ namespace Legends.Screens
 
                 if (menuEntries[i].ShowNew)
                 {
-                    Color color2 = new Color(255, 255, 255);
-                    Color color1 = new Color(color2.R, Color.White.G, Color.White.B, TransitionAlpha);
+                    Color badgeColor = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
                     // The "new" badge rocks by up to ±π/16 radians.
                     float rotation = (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 8) * MathHelper.Pi / 16;
 
-                    textContext.Color = color1;
+                    textContext.Color = badgeColor;
                     textContext.Scale = 0.55f;
 
                     // This zero-height rectangle ends at half the entry's X position, so the badge
@@ -258,8 +257,7 @@ namespace Legends.Screens
                 position.Y += ScreenManager.Font.LineSpacing;
             }
 
-            Color color4 = new Color(255, 255, 255);
-            Color color3 = new Color(color4.R, Color.White.G, Color.White.B, TransitionAlpha);
+            Color textColor = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
 
             if (!string.IsNullOrEmpty(_menuTitle))
             {
@@ -268,7 +266,7 @@ namespace Legends.Screens
                 titleText.Font = _titleFont;
                 string title = string.Format("= {0} =", _menuTitle);
 
-                titleText.Color = color3;
+                titleText.Color = textColor;
                 titleText.Scale = 1.0f;
 
                 LayoutManager.DrawText(titleText, 0.0f, _titleRegion, PointAlignment.MiddleCenter, PointAlignment.MiddleCenter, title);
@@ -279,10 +277,10 @@ namespace Legends.Screens
             hintText.SpriteBatch = ScreenManager.SpriteBatch;
             hintText.Font = ScreenManager.HintFont;
 
-            textContext.Color = color3;
+            textContext.Color = textColor;
             textContext.Scale = Constants.ButtonsFontScale;
 
-            hintText.Color = color3;
+            hintText.Color = textColor;
             hintText.Scale = Constants.ControlsFontScale;
 
             // Button glyphs show only when the relevant player has a gamepad connected: the owner

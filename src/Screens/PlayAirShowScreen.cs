@@ -97,14 +97,14 @@ namespace Legends.Screens
             _skybox = new Skybox(game, Environment.SkyboxType, new Vector3(0, 0, 16));
             Scene.Add(_skybox);
 
-            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerBackground);
 
             _playerOneAircraft = new AircraftInGame(
                 game,
                 _world,
                 LegendsGame.PlayerManager[ParticipantIndex.One].Vehicle,
-                GetRandomRespawnPosition(new Vector3(-200f, -20f, 16f), new Vector3(POINTER_FADE_FULL, 20, 16f)),
+                GetRandomRespawnPosition(new Vector3(-200f, -20f, 16f), new Vector3(200f, 20, 16f)),
                 ParticipantIndex.One,
                 false);
             Scene.Add(_playerOneAircraft);
@@ -124,7 +124,7 @@ namespace Legends.Screens
                 game,
                 _world,
                 LegendsGame.PlayerManager[ParticipantIndex.Two].Vehicle,
-                GetRandomRespawnPosition(new Vector3(-200f, -20f, 16f), new Vector3(POINTER_FADE_FULL, 20, 16f)),
+                GetRandomRespawnPosition(new Vector3(-200f, -20f, 16f), new Vector3(200f, 20, 16f)),
                 ParticipantIndex.Two,
                 false);
             Scene.Add(_playerTwoAircraft);
@@ -138,7 +138,7 @@ namespace Legends.Screens
 				_playerTwoAircraft.RenderUpdateBehavior = SceneItemRenderUpdateBehavior.RenderNoneAndUpdateNone; 
 			}
 			
-            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerForeground);
 
             // Every scene item starts paused. Update copies _paused into each of them only while
@@ -643,7 +643,7 @@ namespace Legends.Screens
                 {
                     // Free-look aims 200 units out along the stick direction, at the sky-plane
                     // depth of 16.
-                    Vector3 lookAt = aircraft.Position + (new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16f - aircraft.Position.Z));
+                    Vector3 lookAt = aircraft.Position + (new Vector3(aircraft.Pilot.FreeLookDirection * 200f, 16f - aircraft.Position.Z));
 
 					camera.CameraStyle = CameraStyle.Default;
                     camera.SetView(aircraft.Position, lookAt, aircraft.Pilot.ZoomOutFull, aircraft.AircraftState == AircraftState.NormalFlight);
@@ -882,22 +882,22 @@ namespace Legends.Screens
                     // pulses only when fully faded.
                     pump += (1f - pointerFade);
                     pump = MathHelper.Clamp(pump, 0f, 1f);
-                    byte alpha2 = PositionToAlpha(pump);
+                    byte pointerAlpha = PositionToAlpha(pump);
 
                     float sc = 0.5f;
 
                     Color color = Color.White;
-                    Color colour = new Color(color.R, color.G, color.B, alpha2);
+                    Color pointerColor = new Color(color.R, color.G, color.B, pointerAlpha);
 
                     Rectangle rect = new Rectangle((int)positionScreenForIndicator.X, (int)positionScreenForIndicator.Y, _otherPlayerPointer.Width, _otherPlayerPointer.Height);
                     float rot = MathHelper.ToRadians(MathHelperExtended.DegreesFromVector(new Vector2(-dirToOther.X, dirToOther.Y)));
                     Vector2 pointerOrigin = new Vector2(_otherPlayerPointer.Width / 2, _otherPlayerPointer.Height / 2);
-                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, positionScreenForIndicator, null, colour, rot, pointerOrigin, sc, SpriteEffects.None, 0f);
+                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, positionScreenForIndicator, null, pointerColor, rot, pointerOrigin, sc, SpriteEffects.None, 0f);
 
                     rect = new Rectangle((int)positionScreenForIndicator.X, (int)positionScreenForIndicator.Y, pointerTexture.Width, pointerTexture.Height);
                     pointerOrigin = new Vector2(pointerTexture.Width / 2, pointerTexture.Height / 2);
                     // pointerTexture is set only when otherAircraft is, so it is non-null here.
-                    ScreenManager.SpriteBatch.Draw(pointerTexture, positionScreenForIndicator, null, colour, 0f, pointerOrigin, sc, SpriteEffects.None, 0f);
+                    ScreenManager.SpriteBatch.Draw(pointerTexture, positionScreenForIndicator, null, pointerColor, 0f, pointerOrigin, sc, SpriteEffects.None, 0f);
                 }
             }
 #endregion
@@ -1117,23 +1117,23 @@ namespace Legends.Screens
             bool hotspotFree = false;
             while (!hotspotFree && attempts < 10)
             {
-                float x1_ = MathHelper.Min(hotspot1.X, hotspot2.X);
-                float x2_ = MathHelper.Max(hotspot1.X, hotspot2.X);
+                float minX = MathHelper.Min(hotspot1.X, hotspot2.X);
+                float maxX = MathHelper.Max(hotspot1.X, hotspot2.X);
 				// When the hotspots are less than 100 apart in X, the span is widened by 50 on
 				// each side so the box is not a thin sliver. Example: X values 10 and 40 become
 				// -40 and 90.
-				float separation = Math.Abs(x2_ - x1_);
+				float separation = Math.Abs(maxX - minX);
 				if (separation < 100f)
 				{
-					x1_ -= POINTER_FADE_START;
-					x2_ += POINTER_FADE_START;
+					minX -= 50f;
+					maxX += 50f;
 				}
                 // The padding added on each side is the span clamped to 200..300. Example: a span
                 // of 130 becomes 200, giving x from -240 to 290; a span of 500 pads by 300 on each
                 // side.
-                float realWidth = MathHelper.Clamp(Math.Abs(x2_ - x1_), POINTER_FADE_FULL, 300f);
-                float x1 = x1_ - realWidth;
-                float x2 = x2_ + realWidth;
+                float realWidth = MathHelper.Clamp(Math.Abs(maxX - minX), 200f, 300f);
+                float x1 = minX - realWidth;
+                float x2 = maxX + realWidth;
 
                 // Y gets a fixed margin of 20 above and below the hotspots, so spawns stay near
                 // both players' heights.
@@ -1155,10 +1155,7 @@ namespace Legends.Screens
                     // Spawn aircraft 50 units away from all aircraft 
                     if (e is AircraftInGame)
                     {
-                        // This reuses POINTER_FADE_START (50) as the aircraft clearance. Changing
-                        // the pointer fade therefore also changes spawn spacing and the widening
-                        // at line 1032.
-                        proxyRequired = POINTER_FADE_START; 
+                        proxyRequired = 50f; 
                     } 
                     // Spawn aircraft 10 units away from all bullets 
                     else if (e is Bullet)

@@ -197,7 +197,7 @@ namespace Legends.Screens
             _skybox = new Skybox(game, Environment.SkyboxType, new Vector3(0.0f, 0.0f, 16.0f));
             Scene.Add(_skybox);
 
-            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerBackground);
 
             _playerOneAircraft = new AircraftInGame(
@@ -223,7 +223,7 @@ namespace Legends.Screens
                 _playerOneAircraft.RenderUpdateBehavior = SceneItemRenderUpdateBehavior.RenderNoneAndUpdateNone;
             }
 
-            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerForeground);
 
             // Scene items start paused. Update copies the screen's paused flag onto them every
@@ -655,9 +655,7 @@ namespace Legends.Screens
                 }
                 else
                 {
-                    // POINTER_FADE_FULL is reused here as the free-look distance. Changing it also
-                    // changes the pointer fade and the respawn spread.
-                    targetView = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * POINTER_FADE_FULL, 16.0f - aircraft.Position.Z);
+                    targetView = aircraft.Position + new Vector3(aircraft.Pilot.FreeLookDirection * 200.0f, 16.0f - aircraft.Position.Z);
                     camera.CameraStyle = CameraStyle.Default;
 
                     // Do this first so that we target normal flight when doing our zooming calcs.
@@ -794,7 +792,7 @@ namespace Legends.Screens
             Texture2D otherLabel = null;
             // Only player one's message system exists on this screen. It is drawn after the sprite
             // batch ends, over the current viewport.
-            MessageSystem otherMessageSystem = _playerOneMessageSystem;
+            MessageSystem messageSystem = _playerOneMessageSystem;
 
             otherName = string.Empty;
             // Training has no second aircraft, so otherAircraft stays null and the pointer and
@@ -814,16 +812,16 @@ namespace Legends.Screens
             context.Scale = 0.6f;
             context.SpriteBatch = ScreenManager.SpriteBatch;
 
-            float pointerOffset;
+            float labelOffset;
             // Name labels sit 50 pixels below the projected aircraft in a split viewport and 80
             // pixels below it on the full screen.
             if (renderMode != CameraManagerRenderMode.EntireViewport)
             {
-                pointerOffset = POINTER_FADE_START;
+                labelOffset = 50.0f;
             }
             else
             {
-                pointerOffset = 80;
+                labelOffset = 80;
             }
 
             Vector3 aircraftProjected = viewportToUse.Project(aircraft.WorldPosition, renderCamera.Projection, renderCamera.View, Matrix.Identity);
@@ -836,7 +834,7 @@ namespace Legends.Screens
             {
                 string currentPlayerName = LegendsGame.PlayerManager[renderPlayer].Name;
                 LayoutManager.DrawText(context, 0.0f,
-                    currentPlayerOnScreenLocation + new Vector2(0, pointerOffset), PointAlignment.BottomCenter, currentPlayerName);
+                    currentPlayerOnScreenLocation + new Vector2(0, labelOffset), PointAlignment.BottomCenter, currentPlayerName);
             }
             
             if (otherAircraft != null)
@@ -856,19 +854,19 @@ namespace Legends.Screens
                 if (okToDraw)
                 {
                     LayoutManager.DrawText(context, 0.0f,
-                        otherPlayerOnScreenLocation + new Vector2(0, pointerOffset), PointAlignment.BottomCenter, otherName);
+                        otherPlayerOnScreenLocation + new Vector2(0, labelOffset), PointAlignment.BottomCenter, otherName);
                 }
 
                 if (!aircraft.Pilot.ChangeView)
                 {
-                    var produce = (otherPlayerOnScreenLocation - currentPlayerOnScreenLocation).Length();
+                    var screenDistance = (otherPlayerOnScreenLocation - currentPlayerOnScreenLocation).Length();
                     float pointerAlphaScale = 0.0f;
                     // The pointer fades in between 200 and 250 on-screen pixels of separation. For
                     // example, 225 pixels gives scale 0.5; at 250 and beyond it is 1.
-                    if (produce > POINTER_FADE_FULL)
+                    if (screenDistance > POINTER_FADE_FULL)
                     {
                         pointerAlphaScale = MathHelper.Lerp(0.0f, 1.0f, 
-                            MathHelper.Clamp((produce - POINTER_FADE_FULL) / POINTER_FADE_START, 0.0f, 1.0f));
+                            MathHelper.Clamp((screenDistance - POINTER_FADE_FULL) / POINTER_FADE_START, 0.0f, 1.0f));
                     }
 
                     double time = gameTime.TotalGameTime.TotalSeconds;
@@ -882,27 +880,27 @@ namespace Legends.Screens
                     alpha = MathHelper.Clamp(alpha, 0.0f, 1.0f);
                     Byte resultAlpha = PositionToAlpha(alpha);
 
-                    float hotspotScale = 0.5f;
+                    float pointerScale = 0.5f;
 
                     Color color = new Color(Color.White.R, Color.White.G, Color.White.B, resultAlpha);
                     Rectangle destination = new Rectangle((int)otherDirectionProjectionScreen2d.X, (int)otherDirectionProjectionScreen2d.Y, _otherPlayerPointer.Width, _otherPlayerPointer.Height);
                     float angle = MathHelper.ToRadians(MathHelperExtended.DegreesFromVector(new Vector2(-difference.X, difference.Y)));
 
                     Vector2 centre = new Vector2(_otherPlayerPointer.Width / 2, _otherPlayerPointer.Height / 2);
-                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, otherDirectionProjectionScreen2d, null, color, angle, centre, hotspotScale, SpriteEffects.None, 0.0f);
+                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, otherDirectionProjectionScreen2d, null, color, angle, centre, pointerScale, SpriteEffects.None, 0.0f);
 
                     destination = new Rectangle((int)otherDirectionProjectionScreen2d.X, (int)otherDirectionProjectionScreen2d.Y, _player1Label.Width, _player1Label.Height);
                     centre = new Vector2(otherLabel.Width / 2, otherLabel.Height / 2);
-                    ScreenManager.SpriteBatch.Draw(otherLabel, otherDirectionProjectionScreen2d, null, color, 0.0f, centre, hotspotScale, SpriteEffects.None, 0.0f);
+                    ScreenManager.SpriteBatch.Draw(otherLabel, otherDirectionProjectionScreen2d, null, color, 0.0f, centre, pointerScale, SpriteEffects.None, 0.0f);
                 }
             }
             
             ScreenManager.SpriteBatch.End();
 
-            if (otherMessageSystem != null)
+            if (messageSystem != null)
             {
-                otherMessageSystem.Viewport = viewportToUse;
-                otherMessageSystem.Draw(gameTime);
+                messageSystem.Viewport = viewportToUse;
+                messageSystem.Draw(gameTime);
             }
         }
 
@@ -1115,12 +1113,12 @@ namespace Legends.Screens
                 // then gives a width of 100 before the clamp.
                 if (difference < 100.0f)
                 {
-                    min -= POINTER_FADE_START;
-                    max += POINTER_FADE_START;
+                    min -= 50.0f;
+                    max += 50.0f;
                 }
 
                 // Take smaller of the worlds
-                float size = MathHelper.Clamp(Math.Abs(max - min), POINTER_FADE_FULL, 300.0f);
+                float size = MathHelper.Clamp(Math.Abs(max - min), 200.0f, 300.0f);
                 min -= size;
                 max += size;
 
@@ -1137,23 +1135,23 @@ namespace Legends.Screens
                 {
                     IEntity item = _world.Entities[i];
 
-                    float itemToProbe = 0.0f;
+                    float clearance = 0.0f;
 
                     // A candidate is rejected within 50 units of any aircraft, including the
                     // respawning one itself, or within 10 units of a bullet. Other entities never
                     // block it.
                     if (item is AircraftInGame)
                     {
-                        itemToProbe = POINTER_FADE_START;
+                        clearance = 50.0f;
                     }
                     else if (item is Bullet)
                     {
-                        itemToProbe = 10.0f;
+                        clearance = 10.0f;
                     }
 
                     float length = (item.WorldPosition - result).Length();
 
-                    if (length < itemToProbe)
+                    if (length < clearance)
                     {
                         acceptable = false;
                         numAttempts++;

@@ -152,7 +152,7 @@ namespace Legends.Screens
 
             // Half of MaxClouds goes to the background layer and half to the foreground layer
             // below, so the two layers share the one cloud budget.
-            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerBackground = new CloudManager(game, CloudManagerType.Background, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerBackground);
 
             _gameMessageSystem = new MessageSystem(game);
@@ -172,7 +172,7 @@ namespace Legends.Screens
             _world.AddTeamMember(_playerTwoAircraft);
             _playerTwoMessageSystem = new MessageSystem(game, SoundCues.Message);
 
-            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Convert.ToInt32(Constants.MaxClouds / 2));
+            _cloudManagerForeground = new CloudManager(game, CloudManagerType.Foreground, Constants.MaxClouds / 2);
             Scene.Add(_cloudManagerForeground);
 
             // Everything starts paused and only follows _paused once the screen becomes active in
@@ -316,7 +316,7 @@ namespace Legends.Screens
 
         public void InitCamera()
         {
-            float fieldOfView = (float)Math.PI / 4.0f;
+            float fieldOfView = MathHelper.PiOver4;
             float aspectRatio = LegendsGame.EntireViewport.AspectRatio;
             float nearClip = 1f;
             float farClip = 1000f;
@@ -757,8 +757,7 @@ namespace Legends.Screens
             Vector2 stringOrigin;
             int stringOffsetX;
             int stringOffsetY;
-            Color leftColor = Color.White;
-            Color color = new Color(leftColor.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha * 1.0f));
+            Color color = new Color(Color.White.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha * 1.0f));
 
             Rectangle leftHeading = _scoresGrid[1, 0];
             Rectangle leftGroup;
@@ -803,8 +802,7 @@ namespace Legends.Screens
             stringOrigin = new Vector2(subHeadingOffsetFromEdgeX, stringSize.Y / 2.0f);
             ScreenManager.SpriteBatch.DrawString(_scoreFont, scoreSubtext, stringPosition, color, 0, stringOrigin, subtextScale, SpriteEffects.None, 0);
 
-            Color rightColor = Color.White;
-            color = new Color(rightColor.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha * 1.0f));
+            color = new Color(Color.White.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha * 1.0f));
             stringOffsetY = (rightGroup.Height / 2) + rightGroup.Y;
             scoreSubtext = " [ Axis";
             subtextScale = FONT_SCALE_SCORE_SUBHEADING;
@@ -839,29 +837,27 @@ namespace Legends.Screens
                 if (bothPlayersActive)
                 {
                     if (player.PlayerIndex == ParticipantIndex.One)
-                        stringOffsetY = (int)leftGroup.Y - 10;
+                        stringOffsetY = leftGroup.Y - 10;
                     else
-                        stringOffsetY = (int)leftGroup.Y + leftGroup.Height;
+                        stringOffsetY = leftGroup.Y + leftGroup.Height;
                 }
                 else
                 {
-                    stringOffsetY = (int)leftGroup.Y + leftGroup.Height;
+                    stringOffsetY = leftGroup.Y + leftGroup.Height;
                 }
                 if (player.Active)
                 {
                     AircraftInGame playerAircraft = GetPlayersAircraft(player);
                     // Rocket progress as a fraction of the award target. For example, 25 of 50
                     // hits shows as 50%.
-                    float targetProgress = (float)((float)player.Stats.RocketProgress / (float)(_rocketAwardTarget));
+                    float targetProgress = (float)player.Stats.RocketProgress / (float)(_rocketAwardTarget);
                     int rocketAmmo = playerAircraft.SecondaryAmmo;
                     switch (player.Team)
                     {
                         case Teams.Allies:
                             {
-                                Color leftColorDetails = Color.Silver;
-                                color = new Color(leftColorDetails.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
+                                color = new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
 
-                                stringOffsetY = (int)stringOffsetY;
                                 scoreSubtext = player.Name;
                                 subtextScale = 0.7f;
                                 stringPosition = new Vector2(leftGroup.X, stringOffsetY);
@@ -873,8 +869,7 @@ namespace Legends.Screens
 
                                 if (player.Stats.Score < 0)
                                 {
-                                    Color leftColorPlayer = Color.Red;
-                                    color = new Color(leftColorPlayer.R, Color.Red.G, Color.Red.B, Convert.ToByte(TransitionAlpha * 1.0f));
+                                    color = new Color(Color.Red.R, Color.Red.G, Color.Red.B, Convert.ToByte(TransitionAlpha * 1.0f));
                                 }
 
                                 stringOffsetX = (int)stringSize.X + (int)stringPosition.X;
@@ -885,14 +880,14 @@ namespace Legends.Screens
                                 stringOrigin = new Vector2(0, stringSize.Y / 2.0f);
                                 ScreenManager.SpriteBatch.DrawString(_scoreFont, scoreSubtext, stringPosition, color, 0, stringOrigin, subtextScale, SpriteEffects.None, 0);
 
-                                Rectangle rocketsPositionLeft = new Rectangle(stringOffsetX + (int)stringSize.X, (int)stringOffsetY, 0, 0);
+                                Rectangle rocketsPositionLeft = new Rectangle(stringOffsetX + (int)stringSize.X, stringOffsetY, 0, 0);
                                 _textContext.Font = _scoreFont;
                                 _textContext.Color = new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
                                 _textContext.Scale = 0.4f;
 
                                 _rocketsTextContext.SpriteBatch = _textContext.SpriteBatch;
                                 _rocketsTextContext.Font = _hudFont;
-                                _rocketsTextContext.Color = new Color(Color.White.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha));
+                                _rocketsTextContext.Color = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
                                 _rocketsTextContext.Scale = 0.23f;
 
                                 // The "{0}" is put back into the format string on purpose:
@@ -905,10 +900,8 @@ namespace Legends.Screens
                             }
                         case Teams.Axis:
                             {
-                                Color rightColorDetails = Color.Silver;
-                                color = new Color(rightColorDetails.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
+                                color = new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
 
-                                stringOffsetY = (int)stringOffsetY;
                                 scoreSubtext = player.Name;
                                 subtextScale = 0.7f;
                                 stringPosition = new Vector2(rightGroup.X + rightGroup.Width, stringOffsetY);
@@ -919,8 +912,7 @@ namespace Legends.Screens
 
                                 if (player.Stats.Score < 0)
                                 {
-                                    Color rightColorPlayer = Color.Red;
-                                    color = new Color(rightColorPlayer.R, Color.Red.G, Color.Red.B, Convert.ToByte(TransitionAlpha * 1.0f));
+                                    color = new Color(Color.Red.R, Color.Red.G, Color.Red.B, Convert.ToByte(TransitionAlpha * 1.0f));
                                 }
 
                                 stringOffsetX = (int)stringPosition.X - (int)stringSize.X;
@@ -931,14 +923,14 @@ namespace Legends.Screens
                                 stringOrigin = new Vector2(stringSize.X, 0 + stringSize.Y / 2.0f);
                                 ScreenManager.SpriteBatch.DrawString(_scoreFont, scoreSubtext, stringPosition, color, 0, stringOrigin, subtextScale, SpriteEffects.None, 0);
 
-                                Rectangle rocketsPositionRight = new Rectangle(stringOffsetX - (int)stringSize.X, (int)stringOffsetY, 0, 0);
+                                Rectangle rocketsPositionRight = new Rectangle(stringOffsetX - (int)stringSize.X, stringOffsetY, 0, 0);
                                 _textContext.Font = _scoreFont;
                                 _textContext.Color = new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, Convert.ToByte(TransitionAlpha * 1.0f));
                                 _textContext.Scale = 0.4f;
 
                                 _rocketsTextContext.SpriteBatch = _textContext.SpriteBatch;
                                 _rocketsTextContext.Font = _hudFont;
-                                _rocketsTextContext.Color = new Color(Color.White.R, Color.White.G, Color.White.B, Convert.ToByte(TransitionAlpha));
+                                _rocketsTextContext.Color = new Color(Color.White.R, Color.White.G, Color.White.B, TransitionAlpha);
                                 _rocketsTextContext.Scale = 0.23f;
 
                                 scoreSubtext = string.Format("({0:P0})  {1}x{2}  ", targetProgress, rocketAmmo, "{0}");
@@ -997,7 +989,7 @@ namespace Legends.Screens
                 default: viewport = LegendsGame.EntireViewport; break;
             }
 
-            bool goingMessagesOnly = renderMode != CameraManagerRenderMode.EntireViewport;
+            bool splitHorizontal = renderMode != CameraManagerRenderMode.EntireViewport;
 
             #region Draw - 3D scene
             ScreenManager.Game.GraphicsDevice.Viewport = viewport;
@@ -1059,19 +1051,18 @@ namespace Legends.Screens
             ScreenManager.SpriteBatch.Begin();
 
             #region Draw - Reticule/Pointer
-            Color blackColor = Color.Black;
-            Color opposingTint = new Color(blackColor.R, Color.Black.G, Color.Black.B, TransitionAlpha);
+            Color opposingTint = new Color(Color.Black.R, Color.Black.G, Color.Black.B, TransitionAlpha);
             const float namesFontScale = 0.6f;
             _textContext.Color = opposingTint;
             _textContext.Font = _namesFont;
             _textContext.Scale = namesFontScale;
             _textContext.SpriteBatch = ScreenManager.SpriteBatch;
 
-            float rightHandSideOffset;
-            if (goingMessagesOnly)
-                rightHandSideOffset = POINTER_FADE_START;
+            float labelOffset;
+            if (splitHorizontal)
+                labelOffset = 50f;
             else
-                rightHandSideOffset = 80f;
+                labelOffset = 80f;
 
             Vector3 friendlyPosition2D = viewport.Project(aircraft.WorldPosition, camera.Projection, camera.View, Matrix.Identity);
             Vector2 localPosition2D = new Vector2(friendlyPosition2D.X, friendlyPosition2D.Y);
@@ -1079,7 +1070,7 @@ namespace Legends.Screens
             if (isVisible)
             {
                 string localPlayerName = LegendsGame.PlayerManager[renderPlayer].Name;
-                Vector2 defaultTextPosition = localPosition2D + new Vector2(0, rightHandSideOffset);
+                Vector2 defaultTextPosition = localPosition2D + new Vector2(0, labelOffset);
                 _textContext.Color = opposingTint;
                 _textContext.Scale = namesFontScale;
                 Vector2 localPlayerTextSize = LayoutManager.DrawText(_textContext, 0, defaultTextPosition, PointAlignment.BottomCenter, localPlayerName);
@@ -1108,7 +1099,7 @@ namespace Legends.Screens
                 toEnemy.Normalize();
 
                 Vector3 enemyPosition2D = viewport.Project(enemyAircraft.WorldPosition, camera.Projection, camera.View, Matrix.Identity);
-                Vector2 directionToEnemy2D = new Vector2(enemyPosition2D.X, enemyPosition2D.Y);
+                Vector2 enemyScreenPosition = new Vector2(enemyPosition2D.X, enemyPosition2D.Y);
 
                 // The pointer sits 20 world units from the local aircraft, toward the enemy, so it
                 // rings the player instead of marking the enemy.
@@ -1121,7 +1112,7 @@ namespace Legends.Screens
                 if (isVisible)
                 {
                     Vector2 defaultTextPosition;
-                    defaultTextPosition = directionToEnemy2D + new Vector2(0, rightHandSideOffset);
+                    defaultTextPosition = enemyScreenPosition + new Vector2(0, labelOffset);
                     LayoutManager.DrawText(_textContext, 0, defaultTextPosition, PointAlignment.BottomCenter, enemyName);
                 }
 
@@ -1130,7 +1121,7 @@ namespace Legends.Screens
                     // The pointer is fully shown when the enemy is within 200 pixels on screen,
                     // and fades over the next 50 pixels, gone past 250. It keeps a pulse on top of
                     // that.
-                    float screenDistance = (directionToEnemy2D - localPosition2D).Length();
+                    float screenDistance = (enemyScreenPosition - localPosition2D).Length();
                     float pointerFadeProgress = 0;
                     if (screenDistance > POINTER_FADE_FULL)
                         pointerFadeProgress = MathHelper.Lerp(0, 1, MathHelper.Clamp((screenDistance - POINTER_FADE_FULL) / POINTER_FADE_START, 0, 1));
@@ -1142,15 +1133,14 @@ namespace Legends.Screens
                     transitionProgress = MathHelper.Clamp(transitionProgress, 0.0f, 1.0f);
                     byte alpha = PositionToAlpha(transitionProgress);
 
-                    float pointerOpacity = 0.5f;
-                    Color blueeeeeeet = Color.White;
-                    Color color = new Color(blueeeeeeet.R, Color.White.G, Color.White.B, alpha);
+                    float pointerScale = 0.5f;
+                    Color color = new Color(Color.White.R, Color.White.G, Color.White.B, alpha);
                     float rotation = MathHelper.ToRadians(MathHelperExtended.DegreesFromVector(new Vector2(-toEnemy.X, toEnemy.Y)));
                     Vector2 origin = new Vector2(_otherPlayerPointer.Width / 2, _otherPlayerPointer.Height / 2);
-                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, enemyDirection2D, null, color, rotation, origin, pointerOpacity, SpriteEffects.None, 0);
+                    ScreenManager.SpriteBatch.Draw(_otherPlayerPointer, enemyDirection2D, null, color, rotation, origin, pointerScale, SpriteEffects.None, 0);
 
                     origin = new Vector2(enemyLabel.Width / 2, enemyLabel.Height / 2);
-                    ScreenManager.SpriteBatch.Draw(enemyLabel, enemyDirection2D, null, color, 0, origin, pointerOpacity, SpriteEffects.None, 0);
+                    ScreenManager.SpriteBatch.Draw(enemyLabel, enemyDirection2D, null, color, 0, origin, pointerScale, SpriteEffects.None, 0);
                 }
             }
             #endregion
@@ -1236,8 +1226,8 @@ namespace Legends.Screens
                     }
                     else if (entity is IProjectile && (entity.RenderUpdateBehavior & SceneItemRenderUpdateBehavior.RenderAllAndUpdateAll) == SceneItemRenderUpdateBehavior.RenderAllAndUpdateAll)
                     {
-                        IProjectile rocket = (IProjectile)entity;
-                        activeProjectiles.Add(rocket);
+                        IProjectile projectile = (IProjectile)entity;
+                        activeProjectiles.Add(projectile);
                     }
                 }
 
@@ -1578,12 +1568,12 @@ namespace Legends.Screens
                 // Hotspots closer than 100 apart are pushed out 50 each side first.
                 if (difference < 100.0f)
                 {
-                    minX -= POINTER_FADE_START;
-                    maxX += POINTER_FADE_START;
+                    minX -= 50.0f;
+                    maxX += 50.0f;
                 }
 
                 // The margin is the span clamped to 200..300, added on both sides.
-                float margin = MathHelper.Clamp(Math.Abs(maxX - minX), POINTER_FADE_FULL, 300);
+                float margin = MathHelper.Clamp(Math.Abs(maxX - minX), 200f, 300);
                 minX -= margin;
                 maxX += margin;
 
@@ -1599,7 +1589,7 @@ namespace Legends.Screens
                     IEntity entity = _world.Entities[index];
                     float distance = 0f;
                     if (entity is AircraftInGame)
-                        distance = POINTER_FADE_START;
+                        distance = 50f;
                     else if (entity is IProjectile)
                         distance = 10;
                     float entityDistance = (entity.WorldPosition - position).Length();
