@@ -364,11 +364,11 @@ namespace Legends
             // Aspect ratio of the whole viewport, e.g. 1280/720 = 1.78, used for every player's
             // projection.
             float aspectRatio = width / height;
-            float range = 1.0f;
-            float maxRange = 1000.0f;
+            float nearPlane = 1.0f;
+            float farPlane = 1000.0f;
 
             _playerManager =
-                new PlayerManager(fieldOfView, aspectRatio, range, maxRange);
+                new PlayerManager(fieldOfView, aspectRatio, nearPlane, farPlane);
 
             // Gamer services may be unavailable; failures leave whatever names were already set.
             try
@@ -414,7 +414,6 @@ namespace Legends
                     TimeSpan elapsedTime = gameTime.ElapsedGameTime;
                     TimeSpan totalTime = gameTime.TotalGameTime;
                     ElapsedTimeHelper.Update(totalTime, elapsedTime);
-                    double dt = elapsedTime.TotalSeconds;
 
                     GameControls.Instance.Update();
 
@@ -641,8 +640,6 @@ namespace Legends
 
         private void BeginDrawScaling()
         {
-            PresentationParameters pp = GraphicsDevice.PresentationParameters;
-
             // switch to debug render target
             if (enableDrawScaling && drawBuffer != null)
             {

@@ -17,8 +17,8 @@ namespace Legends
             // File.Create overwrites an existing file. If Serialize throws, the stream is not
             // closed.
             Stream stream = File.Create(filename);
-            XmlSerializer x = new XmlSerializer(typeof(Settings));
-            x.Serialize(stream, this);
+            XmlSerializer serializer = new XmlSerializer(typeof(Settings));
+            serializer.Serialize(stream, this);
             stream.Close();
         }
 
@@ -26,11 +26,11 @@ namespace Legends
         {
             using (Stream stream = File.OpenRead(filename))
             {
-                XmlSerializer x = new XmlSerializer(typeof(Settings));
+                XmlSerializer serializer = new XmlSerializer(typeof(Settings));
                 // Missing files and malformed XML throw to the caller, and no default Settings is
                 // returned. The XmlReader is not disposed, only the stream beneath it, which is
                 // closed whether or not the file could be read.
-                return (Settings)x.Deserialize(XmlReader.Create(stream));
+                return (Settings)serializer.Deserialize(XmlReader.Create(stream));
             }
         }
 

@@ -34,8 +34,7 @@ namespace Legends.Common
         /// </summary>
         public bool Intersects(Vector3 point)
         {
-            bool inside = MathHelperExtended.PointInsideCone(point, Origin, Axis, Angle, Length);
-            return inside;
+            return MathHelperExtended.PointInsideCone(point, Origin, Axis, Angle, Length);
         }
     }
 }

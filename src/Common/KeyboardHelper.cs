@@ -608,7 +608,7 @@ namespace Legends.Common
         public DirectionKeysState GetDirectionKeysState(DirectionKeysMapping mapping)
         {
             // Starts empty, so a mapping with no known flags, or no keys held, returns None.
-            DirectionKeysState none = DirectionKeysState.None;
+            DirectionKeysState state = DirectionKeysState.None;
 
             // Each set is checked as a whole flag, so a mapping that combines several sets enables
             // each one it contains.
@@ -616,24 +616,24 @@ namespace Legends.Common
             {
                 if (this.CursorUp)
                 {
-                    none |= DirectionKeysState.Up;
+                    state |= DirectionKeysState.Up;
                 }
 
                 if (this.CursorRight)
                 {
-                    none |= DirectionKeysState.Right;
+                    state |= DirectionKeysState.Right;
                 }
 
                 // Opposite directions are not cancelled: holding Up and Down together sets both
                 // flags, and callers must decide what that means.
                 if (this.CursorDown)
                 {
-                    none |= DirectionKeysState.Down;
+                    state |= DirectionKeysState.Down;
                 }
 
                 if (this.CursorLeft)
                 {
-                    none |= DirectionKeysState.Left;
+                    state |= DirectionKeysState.Left;
                 }
             }
 
@@ -641,22 +641,22 @@ namespace Legends.Common
             {
                 if (this.W)
                 {
-                    none |= DirectionKeysState.Up;
+                    state |= DirectionKeysState.Up;
                 }
 
                 if (this.D)
                 {
-                    none |= DirectionKeysState.Right;
+                    state |= DirectionKeysState.Right;
                 }
 
                 if (this.S)
                 {
-                    none |= DirectionKeysState.Down;
+                    state |= DirectionKeysState.Down;
                 }
 
                 if (this.A)
                 {
-                    none |= DirectionKeysState.Left;
+                    state |= DirectionKeysState.Left;
                 }
             }
 
@@ -664,28 +664,28 @@ namespace Legends.Common
             {
                 if (this.NumPad8)
                 {
-                    none |= DirectionKeysState.Up;
+                    state |= DirectionKeysState.Up;
                 }
 
                 if (this.NumPad6)
                 {
-                    none |= DirectionKeysState.Right;
+                    state |= DirectionKeysState.Right;
                 }
 
                 // On the numeric pad, key 5 maps to Down rather than 2, forming an inverted-T
                 // under the 8 key.
                 if (this.NumPad5)
                 {
-                    none |= DirectionKeysState.Down;
+                    state |= DirectionKeysState.Down;
                 }
 
                 if (this.NumPad4)
                 {
-                    none |= DirectionKeysState.Left;
+                    state |= DirectionKeysState.Left;
                 }
             }
 
-            return none;
+            return state;
         }
     }
 }

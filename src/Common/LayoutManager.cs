@@ -223,8 +223,8 @@ namespace Legends.Common
                 r = rectangles[0, i];
                 r.Y = rectY;
                 var newHeight = 0;
-                var l1 = rowHeights[i].ToLower(Constants.SupportedCulture);
-                if (l1.StartsWith("*"))
+                var lheightParam = rowHeights[i].ToLower(Constants.SupportedCulture);
+                if (lheightParam.StartsWith("*"))
                 {
                     newHeight = starHeight;
                 }
@@ -295,8 +295,7 @@ namespace Legends.Common
         public static void DrawControlsText(TextContext actionTextContext, TextContext buttonsTextContext, Vector2 position, PointAlignment textOrigin, bool isControllerAttached,
             string text, string controllerControl, string keyboardKey)
         {
-            var dependentText = controllerControl;
-            DrawComboText(actionTextContext, position, textOrigin, text, buttonsTextContext, dependentText);
+            DrawComboText(actionTextContext, position, textOrigin, text, buttonsTextContext, controllerControl);
         }
 
         public static void DrawControlsText(TextContext actionTextContext, TextContext buttonsTextContext, Rectangle region, PointAlignment alignInRegion, PointAlignment textOrigin, bool isControllerAttached,
@@ -323,17 +322,16 @@ namespace Legends.Common
             string[] result = token.Split(formatText);
 
             Vector2 textSize = MeasureComboText(textContext1, formatText, textContext2, parm);
-            Vector2 bottomLeftPos = position;
+            Vector2 topLeftPos = position;
             Vector2 segmentSize;
             var origin = LayoutManager.GetOriginForTextSize(textSize, textOrigin);
-            // Subtracting the origin leaves the top-left corner of the whole combined block,
-            // despite the variable name.
-            bottomLeftPos -= origin;
+            // Subtracting the origin leaves the top-left corner of the whole combined block.
+            topLeftPos -= origin;
 
             // Each segment is drawn MiddleLeft on the block's vertical centre, so glyphs and text
             // of different heights share one centre line.
             var middleLeftAdjustment = new Vector2(0f, textSize.Y / 2f);
-            var accumulatedWidth = bottomLeftPos + middleLeftAdjustment;
+            var segmentPosition = topLeftPos + middleLeftAdjustment;
             var accumulatedTextSize = Vector2.Zero;
             for (int i = 0; i < result.Length; i++)
             {
@@ -343,15 +341,15 @@ namespace Legends.Common
                     if (token.IsMatch(splitString))
                     {
                         var index = Convert.ToInt32(splitString.Trim(new[] { '{', '}' }), Constants.SupportedCulture.NumberFormat);
-                        segmentSize = DrawText(textContext2, 0f, accumulatedWidth, PointAlignment.MiddleLeft, parm[index]);
+                        segmentSize = DrawText(textContext2, 0f, segmentPosition, PointAlignment.MiddleLeft, parm[index]);
                     }
                     else
                     {
-                        segmentSize = DrawText(textContext1, 0f, accumulatedWidth, PointAlignment.MiddleLeft, splitString);
+                        segmentSize = DrawText(textContext1, 0f, segmentPosition, PointAlignment.MiddleLeft, splitString);
                     }
                     accumulatedTextSize.X += segmentSize.X;
                     // Only X accumulates; every segment keeps the same Y.
-                    accumulatedWidth = bottomLeftPos + middleLeftAdjustment + accumulatedTextSize;
+                    segmentPosition = topLeftPos + middleLeftAdjustment + accumulatedTextSize;
                 }
             }
 

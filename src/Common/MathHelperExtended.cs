@@ -9,7 +9,7 @@ namespace Legends.Common
         /// <summary>
         /// These are static fields, not constants, so any caller can reassign them.
         /// </summary>
-        public static float RADIANS_FOR_90DEGREES = (float)Math.PI / 2;
+        public static float RADIANS_FOR_90DEGREES = MathHelper.PiOver2;
 
         public static float RADIANS_FOR_180DEGREES = RADIANS_FOR_90DEGREES * 2;
 
@@ -94,9 +94,9 @@ namespace Legends.Common
             float Vx = vector.X;
             // Y is negated to match Vector3FromRadians, so this is its inverse: (0, -1) gives 90.
             float Vy = -vector.Y;
-            float theta = Vy / Vx;
+            float tangent = Vy / Vx;
 
-            angle = MathHelper.ToDegrees((float)Math.Atan(theta));
+            angle = MathHelper.ToDegrees((float)Math.Atan(tangent));
 
             // Atan covers only -90 to 90, so adding 180 moves left-pointing vectors into the
             // correct half. For example (-1, 0) gives atan(-0) = 0, plus 180, which is 180.

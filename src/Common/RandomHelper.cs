@@ -13,7 +13,7 @@ namespace Legends.Common
         static RandomHelper()
         {
             DateTime t = DateTime.Now;
-            _rand = new Random(Convert.ToInt32(t.Second + DateTime.Now.Hour));
+            _rand = new Random(t.Second + DateTime.Now.Hour);
         }
 
         public static System.Random Rand

@@ -8,14 +8,11 @@ namespace Legends.Common
     {
         public static Stream GetEmbeddedStream(String nameSpace, String name)
         {
-            Stream stream = null;
             Assembly assembly = Assembly.GetExecutingAssembly();
             // Manifest resource names are namespace-qualified, and GetManifestResourceStream
             // returns null when no resource has the composed name.
             String fullName = string.Format("{0}.{1}", nameSpace, name);
-            string[] resourceNames = assembly.GetManifestResourceNames();
-            stream = assembly.GetManifestResourceStream(fullName);
-            return stream;
+            return assembly.GetManifestResourceStream(fullName);
         }
     }
 }

@@ -188,14 +188,14 @@ namespace Legends.Messages
 
         /// <summary>
         /// Maps transition position to alpha as 255 * 6.7 * p * (1 - p)^2. The result is 0 at p = 0
-        /// and p = 1 and peaks near p = 1/3, where e is about 0.148 and alpha is about 253. The
-        /// factor 6.7 keeps that peak just under 255, so the byte cast does not wrap.
+        /// and p = 1 and peaks near p = 1/3, where fadeFactor is about 0.148 and alpha is about 253.
+        /// The factor 6.7 keeps that peak just under 255, so the byte cast does not wrap.
         /// </summary>
         private static byte PositionToAlpha(float position)
         {
-            float e = position * (1.0f - position) * (1.0f - position);
-            float alpha = 1 - (e * 6.7f);
-            return (byte)(255 - (alpha * 255));
+            float fadeFactor = position * (1.0f - position) * (1.0f - position);
+            float fadeIntensity = 1 - (fadeFactor * 6.7f);
+            return (byte)(255 - (fadeIntensity * 255));
         }
 
         #endregion
