@@ -10,7 +10,7 @@ using static Legends.Tests.GameRunner;
 namespace Legends.Tests
 {
     /// <summary>
-    /// Air Show, the damaged aircraft's smoke trail (issue 5) and Flight School,
+    /// Air Show, the damaged aircraft's smoke trail and Flight School,
     /// played through the menus as a player would.
     /// </summary>
     public class AirShowFlightSchoolTests
@@ -29,26 +29,26 @@ namespace Legends.Tests
                 Assert.Equal(0, ParticleCount(smoke));
 
                 run.Hold(Keys.B, 1);
-                int oneSecond = ParticleCount(smoke);
+                int oneSecondParticles = ParticleCount(smoke);
                 run.Seconds(1);
-                Assert.Equal(oneSecond, ParticleCount(smoke));
+                Assert.Equal(oneSecondParticles, ParticleCount(smoke));
 
                 Vector3 start = p1.Position;
                 run.Hold(Keys.Space, 2);
-                int twoSeconds = ParticleCount(smoke) - oneSecond;
+                int twoSecondParticles = ParticleCount(smoke) - oneSecondParticles;
 
-                Assert.InRange(oneSecond, 18, 21);
-                Assert.InRange(twoSeconds, 2 * oneSecond - 2, 2 * oneSecond + 2);
+                Assert.InRange(oneSecondParticles, 18, 21);
+                Assert.InRange(twoSecondParticles, 2 * oneSecondParticles - 2, 2 * oneSecondParticles + 2);
                 // The 2 s of writing runs from where the aircraft was to where it is.
-                Assert.InRange((Particle(smoke, oneSecond).Position - start).Length(), 0f, 2f);
-                Assert.InRange((Particle(smoke, oneSecond + twoSeconds - 1).Position - p1.Position).Length(), 0f, 1f);
+                Assert.InRange((Particle(smoke, oneSecondParticles).Position - start).Length(), 0f, 2f);
+                Assert.InRange((Particle(smoke, oneSecondParticles + twoSecondParticles - 1).Position - p1.Position).Length(), 0f, 1f);
             }
         }
 
         [Fact]
         public void AirShow_AircraftFlownIntoEachOtherAreDamagedSmokeCrashAndRespawn()
         {
-            // Issue 4: two aircraft that collide are damaged, and issue 5: a damaged aircraft
+            // Two aircraft that collide are damaged, and a damaged aircraft
             // trails smoke; kept together they crash, explode and respawn whole.
             using (GameRunner run = new GameRunner())
             {
@@ -113,7 +113,7 @@ namespace Legends.Tests
                 {
                     Assert.Equal(i, Field<int>(school, "_objectiveIndex"));
                     Assert.IsType(lessons[i], Lesson(school));
-                    Assert.Equal(i < 4 ? 2 : 16, p1.SecondaryAmmo);
+                    Assert.Equal(i < 4 ? 2 : Constants.RocketCap, p1.SecondaryAmmo);
 
                     int messages = LessonMessages(school).Count;
                     for (int m = 1; m < messages; m++)
@@ -144,7 +144,7 @@ namespace Legends.Tests
                     run.Press(Keys.F12);
                 Assert.IsType<FlightSchoolObjectiveFireRockets>(Lesson(school));
                 run.Hold(Keys.M, 1);
-                Assert.True(p1.SecondaryAmmo < 16);
+                Assert.True(p1.SecondaryAmmo < Constants.RocketCap);
 
                 run.Press(Keys.F12);
                 run.Press(Keys.F12);
@@ -154,7 +154,7 @@ namespace Legends.Tests
                 run.Seconds(9.5);
                 Assert.IsType<FlightSchoolObjectiveFireRockets>(Lesson(school));
                 Assert.Equal(4, LessonMessages(school).Count);
-                Assert.Equal(16, p1.SecondaryAmmo);
+                Assert.Equal(Constants.RocketCap, p1.SecondaryAmmo);
             }
         }
 

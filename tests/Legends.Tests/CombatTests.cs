@@ -24,7 +24,7 @@ namespace Legends.Tests
         [Fact]
         public void GunsAndRocketsHitThroughTheCollisionPath()
         {
-            // Issue 4: player one's guns score hits on an enemy ahead, and a rocket destroys it.
+            // Player one's guns score hits on an enemy ahead, and a rocket destroys it.
             using (GameRunner run = new GameRunner())
             {
                 PlayScreen play = StartAirWar(run, GameSpeed.Normal);
@@ -207,7 +207,7 @@ namespace Legends.Tests
                 PlayScreen play = StartAirWar(run, GameSpeed.Normal);
                 AircraftInGame p1 = PlayerAircraft(play, ParticipantIndex.One);
                 ClearSky(play, p1);
-                string shown = run.Shown(() => EarnAward(run, play, p1, 25), 2);
+                string shown = run.Shown(() => EarnAward(run, play, p1, Constants.RocketAwardTarget), 2);
                 Assert.Equal(4, p1.SecondaryAmmo);
                 Assert.Contains("+2 Rockets awarded! Rocket level #2 achieved.", shown);
             }
@@ -365,9 +365,8 @@ namespace Legends.Tests
         /// both teams of five.</summary>
         private static PlayScreen StartAirWar(GameRunner run, GameSpeed speed)
         {
-            LegendsGame game = run.Game;
             LoadingScreen.Load(GameRunner.Screens, (sender, e) => GameRunner.Screens.AddScreen(
-                new PlayScreen(game, MenuEnvironment.Sunny, 5, EndGameTypes.None, speed)),
+                new PlayScreen(run.Game, MenuEnvironment.Sunny, 5, EndGameTypes.None, speed)),
                 true, 0f, MenuEnvironment.Sunny);
             PlayScreen play = run.WaitFor<PlayScreen>();
             for (int frame = 0; frame < 20 && Aircraft(play).Count() < 10; frame++)

@@ -19,7 +19,7 @@ namespace Legends.Tests
     {
         private static Player PlayerTwo
         {
-            get { return LegendsGame.PlayerManager.Players[1]; }
+            get { return LegendsGame.PlayerManager.PlayerTwo; }
         }
 
         private static LobbyPlayerState State(LobbyScreen lobby, int player)
